@@ -24,13 +24,18 @@ namespace Log4net.GALogAnalytics
         private const string platform = "Release|x86";
         private const string mscVer = "VS2013";
         private string dataSource;
-        private readonly string requestUriString = "https://www.google-analytics.com/collect";
+        /// <summary>
+        /// The collect address the hits are posted to; log4net's configuration sets it with
+        /// &lt;requestUriString value="..." /&gt;.
+        /// </summary>
+        public string RequestUriString { get; set; } = "https://www.google-analytics.com/collect";
         private readonly string trackId = "UA-000000000-0";
 
         /// <summary>
         /// Classifies the network once per appender instance, so a move between networks after
         /// construction is never reflected in later events. A failed ping gives "external"; only a
-        /// PingException gives "unknown", and the call can block construction for up to one second.
+        /// PingException, or a host name that does not resolve, gives "unknown", and the call can
+        /// block construction for up to one second.
         /// </summary>
         public LogAnalyticsAppender()
         {
@@ -49,6 +54,11 @@ namespace Log4net.GALogAnalytics
             }
             catch (PingException)
             {
+                dataSource = "unknown";
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                // A name that does not resolve: .NET wraps it in a PingException, Mono does not.
                 dataSource = "unknown";
             }
         }
@@ -93,12 +103,13 @@ namespace Log4net.GALogAnalytics
             string cameraModel = "";
 
             // find out what kind of Message object has been passed in
-            // we are expecting one that as category, action, and label properties
+            // we are expecting one that as category, action, and label properties; the GUI library
+            // names them _category, _action, _label, and the camera model _dn or version
             Type messageObjectType = loggingEvent.MessageObject.GetType();
             PropertyInfo propertyInfo;
 
             // look for each property
-            propertyInfo = messageObjectType.GetProperty("category");
+            propertyInfo = messageObjectType.GetProperty("category") ?? messageObjectType.GetProperty("_category");
             if (propertyInfo != null)
             {
                 // A property that exists but holds null throws here, and the exception escapes
@@ -106,19 +117,20 @@ namespace Log4net.GALogAnalytics
                 category = propertyInfo.GetValue(loggingEvent.MessageObject, null).ToString();
             }
 
-            propertyInfo = messageObjectType.GetProperty("action");
+            propertyInfo = messageObjectType.GetProperty("action") ?? messageObjectType.GetProperty("_action");
             if (propertyInfo != null)
             {
                 action = propertyInfo.GetValue(loggingEvent.MessageObject, null).ToString();
             }
 
-            propertyInfo = messageObjectType.GetProperty("label");
+            propertyInfo = messageObjectType.GetProperty("label") ?? messageObjectType.GetProperty("_label");
             if (propertyInfo != null)
             {
                 label = propertyInfo.GetValue(loggingEvent.MessageObject, null).ToString();
             }
 
-            propertyInfo = messageObjectType.GetProperty("cameraModel");
+            propertyInfo = messageObjectType.GetProperty("cameraModel") ?? messageObjectType.GetProperty("_dn")
+                ?? messageObjectType.GetProperty("version");
             if (propertyInfo != null)
             {
                 cameraModel = propertyInfo.GetValue(loggingEvent.MessageObject, null).ToString();
@@ -172,7 +184,7 @@ namespace Log4net.GALogAnalytics
             // Sets the process-wide callback, so every HTTPS request in the application uses this
             // check from here on, not only the ones made by this appender.
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
-            WebRequest request = WebRequest.Create(requestUriString);
+            WebRequest request = WebRequest.Create(RequestUriString);
             request.ContentType = @"text/html";
             request.Method = @"POST";
 
