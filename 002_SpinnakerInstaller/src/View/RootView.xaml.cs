@@ -206,6 +206,7 @@ namespace SpinnakerInstaller.View
             // page the user sees depends only on the view model's Dlg*Enabled flags, so only one
             // flag should be true at a time.
             mainCanvas.Children.Add(dlg_Welcome);
+            mainCanvas.Children.Add(dlg_newerDetected);
             mainCanvas.Children.Add(dlg_license);
             mainCanvas.Children.Add(dlg_userProfile);
             mainCanvas.Children.Add(dlg_featureSelection);
