@@ -9,6 +9,7 @@ namespace Tests
     /// <summary>
     /// The driver-switch console and the library's rules that need no device tree.
     /// </summary>
+    [Collection("SpinSwitchConsole")]
     public class SpinSwitchTests
     {
         /// <summary>
