@@ -2,7 +2,9 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
+#if WPF
 using System.Windows.Media.Imaging;
+#endif
 using Spinnaker;
 using SpinnakerNET.Internal;
 
@@ -134,6 +136,7 @@ public interface IManagedImage : IDisposable
         get;
     }
 
+#if WPF
     System.Windows.Media.Imaging.BitmapSource bitmapsource
     {
         get;
@@ -143,6 +146,7 @@ public interface IManagedImage : IDisposable
     {
         get;
     }
+#endif
 
     String PixelFormatName
     {

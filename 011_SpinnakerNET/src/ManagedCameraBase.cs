@@ -10,7 +10,7 @@ namespace SpinnakerNET
     /// whereas the device and other cameras simply focus on how to connect a device,
     /// disconnect, acquire images, and destroy.
     /// </summary>
-    public class ManagedCameraBase : IManagedCameraBase, IDisposable
+    public partial class ManagedCameraBase : IManagedCameraBase, IDisposable
     {
         /// <summary>
         /// Internal, so only this assembly creates camera bases. Every field starts null, so all

@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
+#if WPF
 using System.Windows.Media.Imaging;
+#endif
 
 namespace SpinnakerNET
 {
@@ -10,8 +12,10 @@ namespace SpinnakerNET
         private Spinnaker.ImagePtr* m_pNativeImagePtr;
         private Bitmap m_bitmap;
         private byte[] m_data;
+#if WPF
         private BitmapSource m_bitmapsource;
         private WriteableBitmap m_writeablebitmap;
+#endif
 
         /// <summary>
         /// The pixel buffer is copied once into a managed array, and the same array is returned on
@@ -34,6 +38,7 @@ namespace SpinnakerNET
             }
         }
 
+#if WPF
         public virtual BitmapSource bitmapsource
         {
             get
@@ -49,6 +54,7 @@ namespace SpinnakerNET
                 return m_writeablebitmap;
             }
         }
+#endif
 
         /// <summary>
         /// The bitmap is refreshed on every read, unlike ManagedData, which is copied only once.

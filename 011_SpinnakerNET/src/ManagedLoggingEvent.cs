@@ -13,9 +13,45 @@ namespace SpinnakerNET
     {
         /// <summary>
         /// Pointer to the native redirector that forwards native log messages to this object; it is
-        /// not read or freed in the code shown here.
+        /// freed by DisposeManagedObjects.
         /// </summary>
         internal unsafe LoggingEventRedirector* m_nativeEvent;
+
+        public unsafe ManagedLoggingEvent()
+        {
+            LoggingEventRedirector* nativeEvent = null;
+            LoggingEventRedirector* redirector = null;
+
+            OnLoggingEventDelegate onLoggingEventDelegate = new OnLoggingEventDelegate(CallOnLoggingEvent);
+            // Raw 48-byte native allocation; the redirector is constructed in place inside this
+            // block.
+            nativeEvent = (LoggingEventRedirector*)Spinnaker.Module1.@new(48UL);
+
+            bool constructed = false;
+            try
+            {
+                if (nativeEvent != null)
+                {
+                    redirector = Spinnaker.Module1.ManagedLoggingEventNew(nativeEvent, onLoggingEventDelegate ,1);
+                }
+                else
+                {
+                    redirector = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                // If constructing the redirector throws, the raw block is freed here so it does
+                // not leak; on success ownership passes to m_nativeEvent.
+                if (!constructed)
+                {
+                    Spinnaker.Module1.delete((void*)nativeEvent);
+                }
+            }
+
+            m_nativeEvent = redirector;
+        }
 
         /// <summary>
         /// This method gets called when a logging event occurs.

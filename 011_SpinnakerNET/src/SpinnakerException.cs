@@ -51,6 +51,14 @@ namespace SpinnakerNET
                 m_errorCode = Error.SPINNAKER_ERR_ERROR;
             }
 
+            /// <summary>
+            /// Carries the error code of a native error, such as SPINNAKER_ERR_TIMEOUT.
+            /// </summary>
+            internal SpinnakerException(string message, Error errorCode) : base(message)
+            {
+                m_errorCode = errorCode;
+            }
+
             // Internal Use.
             private Error m_errorCode;
 

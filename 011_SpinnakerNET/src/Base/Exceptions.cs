@@ -15,15 +15,15 @@ namespace SpinnakerNET.Base
         {
         }
         /// <summary>
-        /// Records the native source location in Data under the keys "Native.Filename" and
-        /// "Native.FileLine". Readers must use exactly these keys.
+        /// Records the native source location in Data under the keys "Native.FileName" and
+        /// "Native.LineNumber". Readers must use exactly these keys.
         /// </summary>
         public GenericException(string message, string fileName, int line)
             : base(message)
         {
             // Each key is added once per new instance, so Data.Add cannot hit a duplicate here.
-            this.Data.Add("Native.Filename", fileName);
-            this.Data.Add("Native.FileLine", line);
+            this.Data.Add("Native.FileName", fileName);
+            this.Data.Add("Native.LineNumber", line);
         }
     }
 

@@ -8,7 +8,7 @@ namespace SpinnakerNET.GenApi
     /// A category groups other nodes and has no value of its own, so it has no conversion
     /// operators.
     /// </summary>
-    public class Category : Node, ICategory 
+    public partial class Category : Node, ICategory 
     {
         unsafe Spinnaker.GenApi.ICategory* categoryHandle;
         public Category(NodeMap map,IntPtr handle) : base(map,handle)

@@ -7,7 +7,7 @@ namespace SpinnakerNET.GenApi
     /// <summary>
     /// A command node carries no value to convert, so it has no conversion operators.
     /// </summary>
-    public class Command : Node, ICommand
+    public partial class Command : Node, ICommand
     {
         unsafe Spinnaker.GenApi.ICommand* commandHandle;
         public Command(NodeMap map, IntPtr handle): base(map,handle)

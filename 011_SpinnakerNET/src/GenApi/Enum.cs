@@ -6,7 +6,7 @@ namespace SpinnakerNET.GenApi
 {
     // Summary:
     //     A simple wrapper for enum-values without a dependency on the enumeration.
-    public struct EnumValue
+    public partial struct EnumValue
     {
         private string stringValue;
         private long intValue;

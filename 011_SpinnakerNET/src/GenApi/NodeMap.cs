@@ -131,8 +131,8 @@ namespace SpinnakerNET.GenApi
         public virtual NodeType GetNode<NodeType>(string name)
 			where NodeType : INode
         {
-            // An unknown name makes the indexer fail before the cast. A node of a different type
-            // makes the cast throw InvalidCastException.
+            // An unknown name gives null. A node of a different type makes the cast throw
+            // InvalidCastException.
             CheckStatus();
 
             NodeType node = (NodeType) this[name];
@@ -144,6 +144,13 @@ namespace SpinnakerNET.GenApi
         // This member allows the class object to support the indexing operator.
         public INode this[string key]
         {
+	        // An unknown name gives null, which callers test for.
+	        get {
+		        INode node;
+		        TryGetValue(key, out node);
+		        return node;
+	        }
+
 	        // Assignment through the indexer always throws, which keeps the map read-only through
 	        // every entry point.
 	        set {

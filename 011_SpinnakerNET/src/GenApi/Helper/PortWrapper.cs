@@ -8,7 +8,7 @@ namespace SpinnakerNET.GenApi.Helper
     /// <summary>
     /// Wraps a port handle it does not own, so there is nothing of its own to free.
     /// </summary>
-    class PortWrapper : Port
+    partial class PortWrapper : Port
     {
         public PortWrapper(IntPtr handle)
             : base(handle)

@@ -1,0 +1,220 @@
+// Stand-in for the native camera library's heap, its errors and the static helpers that
+// SpinnakerNET calls in it (Spinnaker.Module1, SpinnakerNET.Module1, Spinnaker.GenApi.Node and
+// Port, integer_node, registry_node, SpinnakerNET.Helper). A native pointer is the value of a
+// GCHandle to the simulated object behind it; NativeHeap maps it back.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using SpinnakerNET;
+using SpinnakerNET.Internal;
+
+namespace SpinnakerNET.Internal
+{
+    /// <summary>
+    /// Gives each simulated native object an address, so that SpinnakerNET holds it through its
+    /// native pointer types, and maps the address back to the object.
+    /// </summary>
+    internal static unsafe class NativeHeap
+    {
+        /// <summary>
+        /// The address stays valid until Free; the object lives at least as long.
+        /// </summary>
+        internal static IntPtr Alloc(object target)
+        {
+            return GCHandle.ToIntPtr(GCHandle.Alloc(target));
+        }
+
+        /// <summary>
+        /// Gives null for a null address or an object of another type, as a native dynamic cast.
+        /// </summary>
+        internal static T Get<T>(void* address) where T : class
+        {
+            return address == null ? null : GCHandle.FromIntPtr((IntPtr)address).Target as T;
+        }
+
+        internal static void Free(void* address)
+        {
+            if (address != null)
+            {
+                GCHandle.FromIntPtr((IntPtr)address).Free();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The errors of the native library, as SpinnakerNET hands them on: a SpinnakerException with
+    /// the error code and the native source location under the Native.* data keys.
+    /// </summary>
+    internal static class NativeError
+    {
+        internal static SpinnakerException Of(Error code, string message, [CallerFilePath] string file = "", [CallerLineNumber] int line = 0)
+        {
+            SpinnakerException exception = new SpinnakerException(message, code);
+            exception.Data["Native.FileName"] = Path.GetFileName(file);
+            exception.Data["Native.LineNumber"] = line;
+            exception.Data["Native.ErrorMessage"] = message;
+            return exception;
+        }
+    }
+}
+
+namespace Spinnaker
+{
+    /// <summary>
+    /// Native allocation and the logging redirectors of the native logger.
+    /// </summary>
+    internal static unsafe class Module1
+    {
+        /// <summary>
+        /// The delegates of the logging redirectors, by redirector address; the native logger
+        /// calls each with the data of an event.
+        /// </summary>
+        internal static readonly Dictionary<IntPtr, OnLoggingEventDelegate> LoggingRedirectors = new Dictionary<IntPtr, OnLoggingEventDelegate>();
+
+        internal static void* @new(ulong size)
+        {
+            return (void*)Marshal.AllocHGlobal((IntPtr)(long)size);
+        }
+
+        internal static void delete(void* block)
+        {
+            lock (LoggingRedirectors)
+            {
+                LoggingRedirectors.Remove((IntPtr)block);
+            }
+            Marshal.FreeHGlobal((IntPtr)block);
+        }
+
+        internal static SpinnakerNET.LoggingEventRedirector* ManagedLoggingEventNew(SpinnakerNET.LoggingEventRedirector* block, OnLoggingEventDelegate onLoggingEvent, int references)
+        {
+            lock (LoggingRedirectors)
+            {
+                LoggingRedirectors[(IntPtr)block] = onLoggingEvent;
+            }
+            return block;
+        }
+    }
+}
+
+namespace Spinnaker
+{
+    /// <summary>
+    /// The data of one logging event, as the native logger hands it to a redirector.
+    /// </summary>
+    internal sealed class LoggingEventData
+    {
+        internal string Message;
+        internal string Logger;
+        internal ManagedLoggingLevel Level;
+        internal DateTime Timestamp;
+        internal string ThreadName;
+        internal string Domain;
+    }
+}
+
+namespace SpinnakerNET
+{
+    /// <summary>
+    /// The C runtime's allocation.
+    /// </summary>
+    internal static unsafe class Module1
+    {
+        internal static void* malloc(ulong size)
+        {
+            return (void*)Marshal.AllocHGlobal((IntPtr)(long)size);
+        }
+
+        internal static void free(void* block)
+        {
+            Marshal.FreeHGlobal((IntPtr)block);
+        }
+    }
+
+    /// <summary>
+    /// Reads the message of a device event handler's last event.
+    /// </summary>
+    internal static unsafe class Helper
+    {
+        internal static sbyte* GetDeviceEventMessage(Spinnaker.EventHandler* handler)
+        {
+            return (sbyte*)NativeHeap.Get<Spinnaker.GenTL.SimulatedEventHandler>(handler).Message;
+        }
+
+        internal static string ToManagedString(sbyte* text)
+        {
+            return text == null ? null : new string(text);
+        }
+    }
+}
+
+namespace Spinnaker.GenApi
+{
+    /// <summary>
+    /// The casts of a node handle to its views; each gives null where the node lacks the view.
+    /// </summary>
+    internal static unsafe class Node
+    {
+        internal static INode* To_INodePtr(IntPtr handle)
+        {
+            return NativeHeap.Get<SimulatedNode>((void*)handle) != null ? (INode*)handle : null;
+        }
+
+        internal static ISelector* To_ISelectorPtr(IntPtr handle)
+        {
+            SimulatedNode node = NativeHeap.Get<SimulatedNode>((void*)handle);
+            return node != null && node.Selected.Count > 0 ? (ISelector*)handle : null;
+        }
+
+        /// <summary>
+        /// True for a handle of a live node: the callers set a handle only then.
+        /// </summary>
+        internal static bool isNull(IntPtr handle)
+        {
+            return To_INodePtr(handle) != null;
+        }
+    }
+
+    internal static unsafe class Port
+    {
+        internal static IPort* To_IPortPtr(IntPtr handle)
+        {
+            SimulatedNode node = NativeHeap.Get<SimulatedNode>((void*)handle);
+            return node != null && node.Kind == NodeKind.Port ? (IPort*)handle : null;
+        }
+
+        /// <summary>
+        /// A port node belongs to its node map, which outlives every port wrapper.
+        /// </summary>
+        internal static void delete(IPort* port)
+        {
+        }
+
+        /// <summary>
+        /// True for a handle of a live port, in the sense the callers test.
+        /// </summary>
+        internal static bool isNull(IntPtr handle)
+        {
+            return To_IPortPtr(handle) != null;
+        }
+    }
+
+    internal static unsafe class integer_node
+    {
+        internal static IInteger* To_IIntegerPtr(IntPtr handle)
+        {
+            SimulatedNode node = NativeHeap.Get<SimulatedNode>((void*)handle);
+            return node != null && (node.Kind == NodeKind.Integer || node.Kind == NodeKind.IntReg) ? (IInteger*)handle : null;
+        }
+    }
+
+    internal static unsafe class registry_node
+    {
+        internal static IRegister* To_IRegisterPtr(IntPtr handle)
+        {
+            SimulatedNode node = NativeHeap.Get<SimulatedNode>((void*)handle);
+            return node != null && node.IsRegister ? (IRegister*)handle : null;
+        }
+    }
+}

@@ -1,0 +1,498 @@
+// Stand-in for the cameras and the native transport layer that finds them: one system with one
+// USB3 Vision interface and two cameras with distinct serial numbers. Each camera has a
+// transport-layer device node map readable before Init, a stream node map, and a device node map
+// with its features and their access rules. While it acquires, a camera delivers one frame per
+// software trigger when TriggerMode is On and a steady stream at its frame rate when it is Off;
+// frame pixels follow from the frame number, the pixel position and the camera. Registered
+// event handlers are kept on the camera and the interface for the events to reach them.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using SpinnakerNET;
+using SpinnakerNET.GenApi;
+using SpinnakerNET.Internal;
+using Spinnaker.GenApi;
+
+namespace Spinnaker.GenTL
+{
+    /// <summary>
+    /// The system: the library's singleton, with its interfaces and its transport-layer node map.
+    /// </summary>
+    internal sealed class SimulatedSystem
+    {
+        /// <summary>
+        /// The library version: major, minor, type and build.
+        /// </summary>
+        internal static readonly int[] Version = { 1, 0, 0, 0 };
+        internal static readonly SimulatedSystem Instance = new SimulatedSystem();
+        internal readonly List<SimulatedInterface> Interfaces = new List<SimulatedInterface>();
+        internal readonly SimulatedNodeMap NodeMap = new SimulatedNodeMap("Simulated Transport Layer", Vendor, "GenTL");
+        internal readonly IntPtr Handle;
+        internal const string Vendor = "Simulated Cameras";
+
+        private SimulatedSystem()
+        {
+            Handle = NativeHeap.Alloc(this);
+            SimulatedInterface usb = new SimulatedInterface("USB3 Interface 0");
+            usb.Cameras.Add(new SimulatedCamera(usb, "20000001", 0));
+            usb.Cameras.Add(new SimulatedCamera(usb, "20000002", 100));
+            usb.UpdateCameras();
+            Interfaces.Add(usb);
+            NodeMap.Add(Text("TLID", "SimulatedTL"), "SystemInformation");
+            NodeMap.Add(Text("TLVendorName", Vendor), "SystemInformation");
+            NodeMap.Add(Text("TLModelName", NodeMap.ModelName), "SystemInformation");
+            NodeMap.Add(Text("TLVersion", string.Join(".", Version)), "SystemInformation");
+            NodeMap.Add(Text("TLDisplayName", Vendor + " " + NodeMap.ModelName), "SystemInformation");
+            NodeMap.AddEnum("TLType", "SystemInformation", typeof(TLTypeEnum), "USB3Vision", "USB3Vision").Access = AccessMode.RO;
+            NodeMap.Add(new SimulatedNode("InterfaceUpdateList", NodeKind.Command), "InterfaceEnumeration");
+            SimulatedNode selector = NodeMap.Add(new SimulatedNode("InterfaceSelector", NodeKind.Integer) { Max = Interfaces.Count - 1 }, "InterfaceEnumeration");
+            selector.Selected.Add(NodeMap.Add(Text("InterfaceID", null, () => Interfaces[(int)selector.Value].Id), "InterfaceEnumeration"));
+            selector.Selected.Add(NodeMap.Add(Text("InterfaceDisplayName", null, () => Interfaces[(int)selector.Value].Id), "InterfaceEnumeration"));
+        }
+
+        /// <summary>
+        /// The cameras of every interface, as they stood at the interface's last update.
+        /// </summary>
+        internal List<SimulatedCamera> Cameras
+        {
+            get { return Interfaces.SelectMany(i => i.Listed).ToList(); }
+        }
+
+        /// <summary>
+        /// A read-only string feature with a fixed or a live value.
+        /// </summary>
+        internal static SimulatedNode Text(string name, string value, Func<string> read = null, NodeKind kind = NodeKind.String)
+        {
+            return new SimulatedNode(name, kind) { Text = value ?? "", ReadText = read, Access = AccessMode.RO };
+        }
+    }
+
+    /// <summary>
+    /// An interface with the cameras on it. Listed is the camera list as of the last update,
+    /// which is what the library hands out.
+    /// </summary>
+    internal sealed class SimulatedInterface
+    {
+        internal SimulatedInterface(string id)
+        {
+            Id = id;
+            Handle = NativeHeap.Alloc(this);
+            NodeMap = new SimulatedNodeMap(id, SimulatedSystem.Vendor, "GenTL");
+            NodeMap.Add(SimulatedSystem.Text("InterfaceID", id), "InterfaceInformation");
+            NodeMap.Add(SimulatedSystem.Text("InterfaceDisplayName", id), "InterfaceInformation");
+            NodeMap.AddEnum("InterfaceType", "InterfaceInformation", typeof(InterfaceTypeEnum), "USB3Vision", "USB3Vision").Access = AccessMode.RO;
+            NodeMap.Add(new SimulatedNode("DeviceUpdateList", NodeKind.Command) { Executed = () => UpdateCameras() }, "DeviceEnumeration");
+            NodeMap.Add(new SimulatedNode("DeviceCount", NodeKind.Integer) { Access = AccessMode.RO, Read = () => Listed.Count }, "DeviceEnumeration");
+            SimulatedNode selector = NodeMap.Add(new SimulatedNode("DeviceSelector", NodeKind.Integer) { Rule = () => Listed.Count > 0 ? AccessMode.RW : AccessMode.NA }, "DeviceEnumeration");
+            selector.Selected.Add(NodeMap.Add(SimulatedSystem.Text("DeviceID", null, () => Listed[(int)selector.Value].DeviceId), "DeviceEnumeration"));
+            selector.Selected.Add(NodeMap.Add(SimulatedSystem.Text("DeviceVendorName", SimulatedSystem.Vendor), "DeviceEnumeration"));
+            selector.Selected.Add(NodeMap.Add(SimulatedSystem.Text("DeviceModelName", SimulatedCamera.Model), "DeviceEnumeration"));
+            selector.Selected.Add(NodeMap.Add(SimulatedSystem.Text("DeviceSerialNumber", null, () => Listed[(int)selector.Value].SerialNumber), "DeviceEnumeration"));
+        }
+
+        internal readonly string Id;
+        internal readonly IntPtr Handle;
+        internal readonly SimulatedNodeMap NodeMap;
+        internal readonly List<SimulatedCamera> Cameras = new List<SimulatedCamera>();
+        internal List<SimulatedCamera> Listed = new List<SimulatedCamera>();
+        internal readonly List<SimulatedEventHandler> EventHandlers = new List<SimulatedEventHandler>();
+
+        /// <summary>
+        /// Takes the cameras now present as the list; true when it differs from the last one.
+        /// </summary>
+        internal bool UpdateCameras()
+        {
+            bool changed = !Listed.SequenceEqual(Cameras);
+            Listed = new List<SimulatedCamera>(Cameras);
+            NodeMap["DeviceSelector"].Max = Math.Max(Listed.Count - 1, 0);
+            return changed;
+        }
+    }
+
+    /// <summary>
+    /// A handler registered on a camera or an interface; Message holds the ANSI text of the last
+    /// device event it was given.
+    /// </summary>
+    internal sealed class SimulatedEventHandler
+    {
+        internal object Handler;
+        internal string EventName;
+        internal IntPtr Message;
+
+        /// <summary>
+        /// Adds the handler, for the named event or for all where the name is null, and gives the
+        /// address of its native end.
+        /// </summary>
+        internal static IntPtr Register(List<SimulatedEventHandler> handlers, object handler, string eventName)
+        {
+            SimulatedEventHandler registration = new SimulatedEventHandler { Handler = handler, EventName = eventName };
+            handlers.Add(registration);
+            return NativeHeap.Alloc(registration);
+        }
+
+        internal static void Unregister(List<SimulatedEventHandler> handlers, object handler)
+        {
+            handlers.RemoveAll(registration => registration.Handler == handler);
+        }
+    }
+
+    /// <summary>
+    /// A camera. Its settings last as long as the process, across Init and DeInit.
+    /// </summary>
+    internal sealed unsafe class SimulatedCamera
+    {
+        internal const string Model = "Simulated USB3 Camera";
+        internal const int SensorWidth = 640;
+        internal const int SensorHeight = 480;
+
+        internal SimulatedCamera(SimulatedInterface owner, string serialNumber, int seed)
+        {
+            Interface = owner;
+            SerialNumber = serialNumber;
+            this.seed = seed;
+            Handle = NativeHeap.Alloc(this);
+            TLDeviceNodeMap = TransportLayerDevice();
+            TLStreamNodeMap = Stream();
+            NodeMap = Device();
+        }
+
+        internal readonly SimulatedInterface Interface;
+        internal readonly string SerialNumber;
+        internal readonly IntPtr Handle;
+        internal readonly SimulatedNodeMap TLDeviceNodeMap;
+        internal readonly SimulatedNodeMap TLStreamNodeMap;
+        internal readonly SimulatedNodeMap NodeMap;
+        internal readonly List<SimulatedEventHandler> EventHandlers = new List<SimulatedEventHandler>();
+        internal bool Initialized;
+        internal bool Streaming;
+        internal BufferOwnership Ownership;
+        internal IntPtr[] UserBuffers;
+        internal ulong UserBufferSize;
+        private readonly int seed;
+        private readonly object sync = new object();
+        private readonly LinkedList<SimulatedImage> output = new LinkedList<SimulatedImage>();
+        private readonly Stopwatch clock = Stopwatch.StartNew();
+        private Timer timer;
+        private ulong frameId;
+        private ulong bufferId;
+        private long acquired;
+        private long delivered;
+        private long lost;
+
+        internal string DeviceId
+        {
+            get { return "USB3-" + SerialNumber; }
+        }
+
+        internal void Init()
+        {
+            Initialized = true;
+        }
+
+        internal void DeInit()
+        {
+            if (Streaming)
+            {
+                EndAcquisition();
+            }
+            Initialized = false;
+        }
+
+        internal void BeginAcquisition()
+        {
+            lock (sync)
+            {
+                if (!Initialized)
+                {
+                    throw NativeError.Of(Error.SPINNAKER_ERR_NOT_INITIALIZED, "Camera " + SerialNumber + " is not initialized");
+                }
+                if (Streaming)
+                {
+                    throw NativeError.Of(Error.SPINNAKER_ERR_RESOURCE_IN_USE, "Camera " + SerialNumber + " is already streaming");
+                }
+                Streaming = true;
+                acquired = 0;
+                timer = new Timer(FreeRun, null, Period, Timeout.Infinite);
+            }
+        }
+
+        internal void EndAcquisition()
+        {
+            lock (sync)
+            {
+                if (!Streaming)
+                {
+                    throw NativeError.Of(Error.SPINNAKER_ERR_NOT_INITIALIZED, "Camera " + SerialNumber + " is not streaming");
+                }
+                Streaming = false;
+                timer.Dispose();
+                foreach (SimulatedImage image in output)
+                {
+                    image.Free();
+                }
+                output.Clear();
+                Monitor.PulseAll(sync);
+            }
+        }
+
+        /// <summary>
+        /// Waits up to timeout milliseconds for the oldest delivered frame (or, in NewestFirst
+        /// handling, the newest).
+        /// </summary>
+        internal SimulatedImage GetNextImage(ulong timeout)
+        {
+            Stopwatch waited = Stopwatch.StartNew();
+            lock (sync)
+            {
+                while (output.Count == 0)
+                {
+                    if (!Streaming)
+                    {
+                        throw NativeError.Of(Error.SPINNAKER_ERR_NOT_INITIALIZED, "Camera " + SerialNumber + " is not streaming");
+                    }
+                    long remaining = timeout > int.MaxValue ? Timeout.Infinite : (long)timeout - waited.ElapsedMilliseconds;
+                    if (remaining != Timeout.Infinite && remaining <= 0)
+                    {
+                        throw NativeError.Of(Error.SPINNAKER_ERR_TIMEOUT, "No image arrived from camera " + SerialNumber + " within " + timeout + " ms");
+                    }
+                    Monitor.Wait(sync, (int)remaining);
+                }
+                SimulatedImage image = output.First.Value;
+                output.RemoveFirst();
+                image.InUse = true;
+                return image;
+            }
+        }
+
+        /// <summary>
+        /// The frame rate the camera runs at: the set one when enabled, else the fastest that the
+        /// exposure time allows, up to 60 Hz.
+        /// </summary>
+        internal double FrameRate
+        {
+            get
+            {
+                double fastest = Math.Min(60, 1e6 / NodeMap["ExposureTime"].Value);
+                return NodeMap["AcquisitionFrameRateEnable"].Value != 0 ? Math.Min(NodeMap["AcquisitionFrameRate"].Value, fastest) : fastest;
+            }
+        }
+
+        /// <summary>
+        /// The bytes of one frame at the current size and pixel format.
+        /// </summary>
+        internal long PayloadSize
+        {
+            get { return (long)NodeMap["Width"].Value * (long)NodeMap["Height"].Value * SimulatedImage.Bits((PixelFormatEnums)(int)NodeMap["PixelFormat"].Value) / 8; }
+        }
+
+        private int Period
+        {
+            get { return (int)(1000 / FrameRate); }
+        }
+
+        private bool Is(string enumeration, string entry)
+        {
+            return NodeMap[enumeration].Value == NodeMap[enumeration].Entry(entry).Value;
+        }
+
+        private void FreeRun(object state)
+        {
+            if (Is("TriggerMode", "Off"))
+            {
+                Deliver();
+            }
+            lock (sync)
+            {
+                if (Streaming)
+                {
+                    timer.Change(Period, Timeout.Infinite);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes a frame into the stream's buffers as its buffer handling mode says; a frame that
+        /// finds no free buffer, or that pushes one out, counts as lost.
+        /// </summary>
+        private void Deliver()
+        {
+            lock (sync)
+            {
+                long limit = Is("AcquisitionMode", "SingleFrame") ? 1 : Is("AcquisitionMode", "MultiFrame") ? (long)NodeMap["AcquisitionFrameCount"].Value : long.MaxValue;
+                if (!Streaming || acquired >= limit)
+                {
+                    return;
+                }
+                acquired++;
+                SimulatedImage image = NewFrame();
+                string handling = TLStreamNodeMap["StreamBufferHandlingMode"].ValueString();
+                if (output.Count >= BufferCount && handling == "OldestFirst")
+                {
+                    image.Free();
+                    lost++;
+                    return;
+                }
+                while (output.Count > 0 && (output.Count >= BufferCount || handling == "NewestOnly"))
+                {
+                    LinkedListNode<SimulatedImage> dropped = handling == "NewestFirst" ? output.Last : output.First;
+                    dropped.Value.Free();
+                    output.Remove(dropped);
+                    lost++;
+                }
+                if (handling == "NewestFirst")
+                {
+                    output.AddFirst(image);
+                }
+                else
+                {
+                    output.AddLast(image);
+                }
+                delivered++;
+                Monitor.PulseAll(sync);
+            }
+        }
+
+        private long BufferCount
+        {
+            get { return TLStreamNodeMap["StreamBufferCountMode"].ValueString() == "Manual" ? (long)TLStreamNodeMap["StreamBufferCountManual"].Value : 10; }
+        }
+
+        /// <summary>
+        /// A frame of the current size and format, in the next user buffer when the user owns
+        /// the buffers and they are large enough. Each sample is (x + 2y + 7 frame + seed) mod 256
+        /// over sensor coordinates; colour formats shift green by 85 and blue by 170, and Mono16
+        /// puts x xor y in the low byte.
+        /// </summary>
+        private SimulatedImage NewFrame()
+        {
+            SimulatedImage image = new SimulatedImage();
+            PixelFormatEnums format = (PixelFormatEnums)(int)NodeMap["PixelFormat"].Value;
+            int width = (int)NodeMap["Width"].Value;
+            int height = (int)NodeMap["Height"].Value;
+            int offsetX = (int)NodeMap["OffsetX"].Value;
+            int offsetY = (int)NodeMap["OffsetY"].Value;
+            IntPtr data = IntPtr.Zero;
+            if (Ownership == BufferOwnership.User && UserBuffers != null && UserBufferSize >= (ulong)PayloadSize)
+            {
+                data = UserBuffers[bufferId % (ulong)UserBuffers.Length];
+            }
+            image.Reset(width, height, offsetX, offsetY, format, data);
+            image.ID = bufferId++;
+            image.FrameID = frameId++;
+            image.TimeStamp = (ulong)clock.Elapsed.Ticks * 100;
+            byte* to = (byte*)image.Data;
+            for (int y = offsetY; y < offsetY + height; y++)
+            {
+                for (int x = offsetX; x < offsetX + width; x++)
+                {
+                    int sample = (x + 2 * y + 7 * (int)image.FrameID + seed) & 0xFF;
+                    switch (format)
+                    {
+                        case PixelFormatEnums.Mono16:
+                            *(ushort*)to = (ushort)(sample << 8 | ((x ^ y) & 0xFF));
+                            to += 2;
+                            break;
+                        case PixelFormatEnums.RGB8:
+                            *to++ = (byte)sample;
+                            *to++ = (byte)(sample + 85);
+                            *to++ = (byte)(sample + 170);
+                            break;
+                        case PixelFormatEnums.BayerRG8:
+                            *to++ = (byte)(sample + ((x & 1) == 0 && (y & 1) == 0 ? 0 : (x & 1) == 1 && (y & 1) == 1 ? 170 : 85));
+                            break;
+                        default:
+                            *to++ = (byte)sample;
+                            break;
+                    }
+                }
+            }
+            return image;
+        }
+
+        private SimulatedNodeMap TransportLayerDevice()
+        {
+            SimulatedNodeMap map = new SimulatedNodeMap(Model, SimulatedSystem.Vendor, "GenTL");
+            map.Add(SimulatedSystem.Text("DeviceID", DeviceId), "DeviceInformation");
+            map.Add(new SimulatedNode("DeviceSerialNumber", NodeKind.StringReg) { Text = SerialNumber, Length = 16, Access = AccessMode.RO }, "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceVendorName", SimulatedSystem.Vendor), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceModelName", Model), "DeviceInformation");
+            map.AddEnum("DeviceType", "DeviceInformation", typeof(DeviceTypeEnum), "USB3Vision", "USB3Vision").Access = AccessMode.RO;
+            map.Add(SimulatedSystem.Text("DeviceDisplayName", SimulatedSystem.Vendor + " " + Model + " (" + SerialNumber + ")"), "DeviceInformation");
+            SimulatedNode access = map.AddEnum("DeviceAccessStatus", "DeviceInformation", typeof(DeviceAccessStatusEnum), "ReadWrite", "ReadWrite", "OpenReadWrite");
+            access.Access = AccessMode.RO;
+            access.Read = () => access.Entry(Initialized ? "OpenReadWrite" : "ReadWrite").Value;
+            map.Add(SimulatedSystem.Text("DeviceVersion", "1.0"), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceUserID", null, () => NodeMap["DeviceUserID"].Text), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceDriverVersion", string.Join(".", SimulatedSystem.Version)), "DeviceInformation");
+            map.Add(new SimulatedNode("DeviceIsUpdater", NodeKind.Boolean) { Access = AccessMode.RO }, "DeviceInformation");
+            map.Add(new SimulatedNode("DeviceLinkSpeed", NodeKind.Integer) { Value = 500000000, Max = 500000000, Unit = "Bps", Access = AccessMode.RO }, "DeviceInformation");
+            map.AddEnum("DeviceCurrentSpeed", "DeviceInformation", typeof(DeviceCurrentSpeedEnum), "SuperSpeed", "SuperSpeed").Access = AccessMode.RO;
+            map.Add(new SimulatedNode("DeviceU3VProtocol", NodeKind.Boolean) { Value = 1, Access = AccessMode.RO }, "DeviceInformation");
+            return map;
+        }
+
+        private SimulatedNodeMap Stream()
+        {
+            SimulatedNodeMap map = new SimulatedNodeMap(Model, SimulatedSystem.Vendor, "GenTL");
+            map.Add(SimulatedSystem.Text("StreamID", "Stream0"), "StreamInformation");
+            map.AddEnum("StreamType", "StreamInformation", typeof(StreamTypeEnum), "USB3Vision", "USB3Vision").Access = AccessMode.RO;
+            map.AddEnum("StreamBufferCountMode", "BufferHandlingControl", typeof(StreamBufferCountModeEnum), "Manual", "Manual", "Auto");
+            map.Add(new SimulatedNode("StreamBufferCountManual", NodeKind.Integer) { Value = 10, Min = 1, Max = 100, Rule = UnlessStreaming }, "BufferHandlingControl");
+            map.Add(new SimulatedNode("StreamBufferCountResult", NodeKind.Integer) { Access = AccessMode.RO, Read = () => BufferCount }, "BufferHandlingControl");
+            map.AddEnum("StreamBufferHandlingMode", "BufferHandlingControl", typeof(StreamBufferHandlingModeEnum), "OldestFirst", "OldestFirst", "OldestFirstOverwrite", "NewestOnly", "NewestFirst");
+            map.Add(new SimulatedNode("StreamDeliveredFrameCount", NodeKind.Integer) { Access = AccessMode.RO, Read = () => delivered }, "StreamDiagnostics");
+            map.Add(new SimulatedNode("StreamLostFrameCount", NodeKind.Integer) { Access = AccessMode.RO, Read = () => lost }, "StreamDiagnostics");
+            map.Add(new SimulatedNode("StreamIsGrabbing", NodeKind.Boolean) { Access = AccessMode.RO, Read = () => Streaming ? 1 : 0 }, "StreamDiagnostics");
+            return map;
+        }
+
+        private AccessMode UnlessStreaming()
+        {
+            return Streaming ? AccessMode.RO : AccessMode.RW;
+        }
+
+        private SimulatedNodeMap Device()
+        {
+            SimulatedNodeMap map = new SimulatedNodeMap(Model, SimulatedSystem.Vendor, "USB");
+            Func<AccessMode> triggerOff = () => Is("TriggerMode", "Off") ? AccessMode.RW : AccessMode.RO;
+            map.Add(SimulatedSystem.Text("DeviceVendorName", SimulatedSystem.Vendor), "DeviceControl");
+            map.Add(SimulatedSystem.Text("DeviceModelName", Model), "DeviceControl");
+            map.Add(SimulatedSystem.Text("DeviceSerialNumber", SerialNumber), "DeviceControl");
+            map.Add(SimulatedSystem.Text("DeviceVersion", "1.0"), "DeviceControl");
+            map.Add(new SimulatedNode("DeviceUserID", NodeKind.String), "DeviceControl");
+            map.Add(new SimulatedNode("DeviceMaxThroughput", NodeKind.Integer) { Unit = "Bps", Access = AccessMode.RO, Read = () => (long)(PayloadSize * FrameRate) }, "DeviceControl");
+            map.Add(new SimulatedNode("SensorWidth", NodeKind.Integer) { Value = SensorWidth, Max = SensorWidth, Access = AccessMode.RO }, "ImageFormatControl");
+            map.Add(new SimulatedNode("SensorHeight", NodeKind.Integer) { Value = SensorHeight, Max = SensorHeight, Access = AccessMode.RO }, "ImageFormatControl");
+            SimulatedNode width = map.Add(new SimulatedNode("Width", NodeKind.Integer) { Value = SensorWidth, Min = 8, Max = SensorWidth, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
+            SimulatedNode height = map.Add(new SimulatedNode("Height", NodeKind.Integer) { Value = SensorHeight, Min = 8, Max = SensorHeight, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
+            SimulatedNode offsetX = map.Add(new SimulatedNode("OffsetX", NodeKind.Integer) { Max = 0, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
+            SimulatedNode offsetY = map.Add(new SimulatedNode("OffsetY", NodeKind.Integer) { Max = 0, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
+            width.Written = () => offsetX.Max = SensorWidth - width.Value;
+            height.Written = () => offsetY.Max = SensorHeight - height.Value;
+            offsetX.Written = () => width.Max = SensorWidth - offsetX.Value;
+            offsetY.Written = () => height.Max = SensorHeight - offsetY.Value;
+            map.AddEnum("PixelFormat", "ImageFormatControl", typeof(PixelFormatEnums), "Mono8", "Mono8", "Mono16", "RGB8", "BayerRG8").Rule = UnlessStreaming;
+            map.AddEnum("AdcBitDepth", "ImageFormatControl", null, "Bit8", "Bit8", "Bit10", "Bit12").Rule = UnlessStreaming;
+            map.AddEnum("AcquisitionMode", "AcquisitionControl", null, "Continuous", "Continuous", "SingleFrame", "MultiFrame").Rule = UnlessStreaming;
+            map.Add(new SimulatedNode("AcquisitionFrameCount", NodeKind.Integer) { Value = 10, Min = 1, Max = 10000, Rule = UnlessStreaming }, "AcquisitionControl");
+            SimulatedNode rateEnable = map.Add(new SimulatedNode("AcquisitionFrameRateEnable", NodeKind.Boolean), "AcquisitionControl");
+            map.Add(new SimulatedNode("AcquisitionFrameRate", NodeKind.Float) { Value = 30, Min = 1, Max = 60, Unit = "Hz", Rule = () => rateEnable.Value != 0 ? AccessMode.RW : AccessMode.RO }, "AcquisitionControl");
+            map.Add(new SimulatedNode("AcquisitionResultingFrameRate", NodeKind.Float) { Max = 60, Unit = "Hz", Access = AccessMode.RO, Read = () => FrameRate }, "AcquisitionControl");
+            map.AddEnum("ExposureMode", "AcquisitionControl", typeof(ExposureModeEnums), "Timed", "Timed");
+            map.AddEnum("ExposureAuto", "AcquisitionControl", typeof(ExposureAutoEnums), "Off", "Off", "Once", "Continuous");
+            map.Add(new SimulatedNode("ExposureTime", NodeKind.Float) { Value = 10000, Min = 10, Max = 1000000, Unit = "us", Rule = () => Is("ExposureAuto", "Off") ? AccessMode.RW : AccessMode.RO }, "AcquisitionControl");
+            SimulatedNode selector = map.AddEnum("TriggerSelector", "AcquisitionControl", typeof(TriggerSelectorEnums), "FrameStart", "AcquisitionStart", "FrameStart");
+            selector.Rule = triggerOff;
+            selector.Selected.Add(map.AddEnum("TriggerMode", "AcquisitionControl", typeof(TriggerModeEnums), "Off", "Off", "On"));
+            selector.Selected.Add(map.AddEnum("TriggerSource", "AcquisitionControl", typeof(TriggerSourceEnums), "Line0", "Software", "Line0"));
+            map["TriggerSource"].Rule = triggerOff;
+            map.Add(new SimulatedNode("TriggerSoftware", NodeKind.Command) { Executed = Deliver, Rule = () => Is("TriggerMode", "On") && Is("TriggerSource", "Software") ? AccessMode.RW : AccessMode.NA }, "AcquisitionControl");
+            map.AddEnum("GainAuto", "AnalogControl", typeof(GainAutoEnums), "Off", "Off", "Once", "Continuous");
+            map.Add(new SimulatedNode("Gain", NodeKind.Float) { Max = 48, Unit = "dB", Rule = () => Is("GainAuto", "Off") ? AccessMode.RW : AccessMode.RO }, "AnalogControl");
+            map.AddEnum("BalanceWhiteAuto", "AnalogControl", null, "Off", "Off", "Once", "Continuous");
+            return map;
+        }
+    }
+}
