@@ -4,6 +4,7 @@
 // GCHandle to the simulated object behind it; NativeHeap maps it back.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -45,15 +46,19 @@ namespace SpinnakerNET.Internal
 
     /// <summary>
     /// The errors of the native library, as SpinnakerNET hands them on: a SpinnakerException with
-    /// the error code and the native source location under the Native.* data keys.
+    /// the error code, the native source location and the library's build time under the Native.*
+    /// data keys.
     /// </summary>
     internal static class NativeError
     {
         internal static SpinnakerException Of(Error code, string message, [CallerFilePath] string file = "", [CallerLineNumber] int line = 0)
         {
             SpinnakerException exception = new SpinnakerException(message, code);
+            DateTime built = File.GetLastWriteTime(typeof(NativeError).Assembly.Location);
             exception.Data["Native.FileName"] = Path.GetFileName(file);
             exception.Data["Native.LineNumber"] = line;
+            exception.Data["Native.BuildDate"] = built.ToString("MMM dd yyyy", CultureInfo.InvariantCulture);
+            exception.Data["Native.BuildTime"] = built.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
             exception.Data["Native.ErrorMessage"] = message;
             return exception;
         }

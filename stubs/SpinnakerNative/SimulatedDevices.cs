@@ -430,6 +430,10 @@ namespace Spinnaker.GenTL
             map.Add(new SimulatedNode("DeviceLinkSpeed", NodeKind.Integer) { Value = 500000000, Max = 500000000, Unit = "Bps", Access = AccessMode.RO }, "DeviceInformation");
             map.AddEnum("DeviceCurrentSpeed", "DeviceInformation", typeof(DeviceCurrentSpeedEnum), "SuperSpeed", "SuperSpeed").Access = AccessMode.RO;
             map.Add(new SimulatedNode("DeviceU3VProtocol", NodeKind.Boolean) { Value = 1, Access = AccessMode.RO }, "DeviceInformation");
+            map.AddEnum("DeviceEndianessMechanism", "DeviceInformation", typeof(DeviceEndianessMechanismEnum), "Standard", "Standard").Access = AccessMode.RO;
+            map.Add(SimulatedSystem.Text("DeviceInstanceId", Interface.Id + "\\" + SerialNumber), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceLocation", Interface.Id + ", port " + Interface.Cameras.Count), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DevicePortId", Interface.Cameras.Count.ToString()), "DeviceInformation");
             return map;
         }
 

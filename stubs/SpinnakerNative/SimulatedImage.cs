@@ -146,6 +146,7 @@ namespace Spinnaker
         /// </summary>
         internal void CopyTo(SimulatedImage target)
         {
+            RequireData(Error.SPINNAKER_ERR_IM_COPY);
             target.Reset(Width, Height, OffsetX, OffsetY, PixelFormat, IntPtr.Zero);
             Buffer.MemoryCopy((void*)Data, (void*)target.Data, ImageSize, ImageSize);
             target.ID = ID;
@@ -163,10 +164,7 @@ namespace Spinnaker
         /// </summary>
         internal void Convert(SimulatedImage target, PixelFormatEnums format, ColorProcessingAlgorithm algorithm)
         {
-            if (Data == IntPtr.Zero)
-            {
-                throw NativeError.Of(Error.SPINNAKER_ERR_IM_CONVERT, "The image to convert holds no data");
-            }
+            RequireData(Error.SPINNAKER_ERR_IM_CONVERT);
             SimulatedImage source = this;
             if (target == this)
             {
@@ -193,6 +191,17 @@ namespace Spinnaker
             if (source != this)
             {
                 source.Free();
+            }
+        }
+
+        /// <summary>
+        /// An image that was released, or never filled, holds no pixels to work on.
+        /// </summary>
+        internal void RequireData(Error code)
+        {
+            if (Data == IntPtr.Zero)
+            {
+                throw NativeError.Of(code, "The image holds no data");
             }
         }
 
@@ -310,6 +319,7 @@ namespace Spinnaker
         /// </summary>
         internal void Save(string fileName, ImageFileFormat format, void* option)
         {
+            RequireData(Error.SPINNAKER_ERR_IO);
             if (format == ImageFileFormat.FromFileExtension)
             {
                 format = FormatOf(fileName);
@@ -420,6 +430,7 @@ namespace Spinnaker
 
         internal void Calculate(SimulatedImage image)
         {
+            image.RequireData(Error.SPINNAKER_ERR_IM_HISTOGRAM_MEAN);
             int shift = image.PixelFormat == PixelFormatEnums.Mono16 ? 0 : 8;
             int count = image.IsColor ? Channels.Length : 1;
             int[][] histograms = new int[count][];

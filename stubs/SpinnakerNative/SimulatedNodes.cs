@@ -50,8 +50,10 @@ namespace Spinnaker.GenApi
             Max = int.MaxValue;
             Increment = 1;
             PollingTime = -1;
+            Handle = NativeHeap.Alloc(this);
         }
 
+        internal readonly IntPtr Handle;
         internal readonly string Name;
         internal readonly NodeKind Kind;
         internal SimulatedNodeMap Map;
@@ -92,20 +94,6 @@ namespace Spinnaker.GenApi
         /// Called after each write, command and invalidation of the node.
         /// </summary>
         internal readonly List<Action> Callbacks = new List<Action>();
-
-        private IntPtr handle;
-
-        internal IntPtr Handle
-        {
-            get
-            {
-                if (handle == IntPtr.Zero)
-                {
-                    handle = NativeHeap.Alloc(this);
-                }
-                return handle;
-            }
-        }
 
         internal AccessMode AccessMode
         {
@@ -340,9 +328,11 @@ namespace Spinnaker.GenApi
             ModelName = modelName;
             VendorName = vendorName;
             StandardNameSpace = standardNameSpace;
+            Handle = NativeHeap.Alloc(this);
             Add(new SimulatedNode("Root", NodeKind.Category), null);
         }
 
+        internal readonly IntPtr Handle;
         internal readonly List<SimulatedNode> Nodes = new List<SimulatedNode>();
         internal readonly string ModelName;
         internal readonly string VendorName;
@@ -357,19 +347,6 @@ namespace Spinnaker.GenApi
         internal readonly byte[] Memory = new byte[4096];
         private readonly Dictionary<string, SimulatedNode> byName = new Dictionary<string, SimulatedNode>();
         private readonly Dictionary<SimulatedNode, long> polled = new Dictionary<SimulatedNode, long>();
-        private IntPtr handle;
-
-        internal IntPtr Handle
-        {
-            get
-            {
-                if (handle == IntPtr.Zero)
-                {
-                    handle = NativeHeap.Alloc(this);
-                }
-                return handle;
-            }
-        }
 
         internal SimulatedNode this[string name]
         {

@@ -102,63 +102,54 @@ namespace SpinnakerNET.GenApi
             Native.Poll(elapsedTime);
         }
 
-        private unsafe SimulatedNodeMap Info
-        {
-            get
-            {
-                CheckStatus();
-                return NativeHeap.Get<SimulatedNodeMap>(deviceInfo);
-            }
-        }
-
         public virtual string ModelName
         {
-            get { return Info.ModelName; }
+            get { return Native.ModelName; }
         }
 
         public virtual string VendorName
         {
-            get { return Info.VendorName; }
+            get { return Native.VendorName; }
         }
 
         public virtual string ToolTip
         {
-            get { return Info.ToolTip; }
+            get { return Native.ToolTip; }
         }
 
         public virtual string StandardNameSpace
         {
-            get { return Info.StandardNameSpace; }
+            get { return Native.StandardNameSpace; }
         }
 
         public virtual System.Version GenApiVersion
         {
-            get { return Info.GenApiVersion; }
+            get { return Native.GenApiVersion; }
         }
 
         public virtual short GenApiBuild
         {
-            get { return Info.GenApiBuild; }
+            get { return Native.GenApiBuild; }
         }
 
         public virtual System.Version SchemaVersion
         {
-            get { return Info.SchemaVersion; }
+            get { return Native.SchemaVersion; }
         }
 
         public virtual System.Version DeviceVersion
         {
-            get { return Info.DeviceVersion; }
+            get { return Native.DeviceVersion; }
         }
 
         public virtual string ProductGuid
         {
-            get { return Info.ProductGuid; }
+            get { return Native.ProductGuid; }
         }
 
         public virtual string VersionGuid
         {
-            get { return Info.VersionGuid; }
+            get { return Native.VersionGuid; }
         }
     }
 }
