@@ -20,5 +20,11 @@ namespace SpinnakerNET
         DIRECTIONAL_FILTER = 8,
         RIGOROUS = 9,
         WEIGHTED_DIRECTIONAL_FILTER = 10,
+        /// <summary>
+        /// The names the GUI library uses.
+        /// </summary>
+        NEAREST_NEIGHBOR_FAST = NEAREST_NEIGHBOR,
+        DIRECTIONAL = DIRECTIONAL_FILTER,
+        WEIGHTED_DIRECTIONAL = WEIGHTED_DIRECTIONAL_FILTER,
     }
 }

@@ -100,6 +100,10 @@ public enum InferenceBoundingBoxType
     ROTATED_RECTANGLE = 2, //InferenceBoundingBoxType.ROTATED_RECTANGLE;
     CIRCLE = 1, //InferenceBoundingBoxType.CIRCLE;
     RECTANGLE = 0, //InferenceBoundingBoxType.RECTANGLE;
+    /// <summary>
+    /// The name the GUI library reads a rectangle under.
+    /// </summary>
+    InferenceBoundingBoxType_Rectangle = RECTANGLE,
 };
 
 /// <summary>
@@ -301,6 +305,35 @@ public enum ManagedLoggingLevel
     LOG_LEVEL_ALERT = 100, //LogLevelEnums.LOG_LEVEL_ALERT;
     LOG_LEVEL_FATAL = 0, //LogLevelEnums.LOG_LEVEL_FATAL;
     LOG_LEVEL_OFF = -1, //LogLevelEnums.LOG_LEVEL_OFF;
+    /// <summary>
+    /// The names the GUI library uses. All and Unknown stand for NOTSET; DEFAULT is the level the
+    /// logger starts at.
+    /// </summary>
+    Off = LOG_LEVEL_OFF,
+    Fatal = LOG_LEVEL_FATAL,
+    Alert = LOG_LEVEL_ALERT,
+    Critical = LOG_LEVEL_CRIT,
+    Error = LOG_LEVEL_ERROR,
+    Warn = LOG_LEVEL_WARN,
+    Notice = LOG_LEVEL_NOTICE,
+    Info = LOG_LEVEL_INFO,
+    Debug = LOG_LEVEL_DEBUG,
+    All = LOG_LEVEL_NOTSET,
+    Unknown = LOG_LEVEL_NOTSET,
+    DEFAULT = LOG_LEVEL_DEBUG,
+    /// <summary>
+    /// The names the viewer uses.
+    /// </summary>
+    LogLevelOff = LOG_LEVEL_OFF,
+    LogLevelFatal = LOG_LEVEL_FATAL,
+    LogLevelAlert = LOG_LEVEL_ALERT,
+    LogLevelCritical = LOG_LEVEL_CRIT,
+    LogLevelError = LOG_LEVEL_ERROR,
+    LogLevelWarn = LOG_LEVEL_WARN,
+    LogLevelNotice = LOG_LEVEL_NOTICE,
+    LogLevelInfo = LOG_LEVEL_INFO,
+    LogLevelDebug = LOG_LEVEL_DEBUG,
+    LogLevelNotSet = LOG_LEVEL_NOTSET,
 };
 
 /// <summary>

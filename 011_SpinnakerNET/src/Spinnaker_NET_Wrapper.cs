@@ -19,6 +19,20 @@ namespace SpinnakerNET
         DOLP_HEATMAP,
         AOP_GRAYSCALE,
         AOP_HEATMAP,
+        /// <summary>
+        /// The names the GUI library uses; the source image's format, Polarized8 or
+        /// BayerRGPolarized8, tells mono from colour.
+        /// </summary>
+        MONO_RAW_DOLP = DOLP_GRAYSCALE,
+        COLOR_RAW_DOLP = DOLP_GRAYSCALE,
+        MONO_RAW_AOP = AOP_GRAYSCALE,
+        COLOR_RAW_AOP = AOP_GRAYSCALE,
+        COLOR_RAW_STOKES_S0 = STOKES_S0_GRAYSCALE,
+        COLOR_RAW_STOKES_S1 = STOKES_S1_GRAYSCALE,
+        COLOR_RAW_STOKES_S2 = STOKES_S2_GRAYSCALE,
+        COLOR_RAW_STOKES_S0_HEATMAP = STOKES_S0_HEATMAP,
+        COLOR_RAW_STOKES_S1_HEATMAP = STOKES_S1_HEATMAP,
+        COLOR_RAW_STOKES_S2_HEATMAP = STOKES_S2_HEATMAP,
     }
 
     /// <summary>
@@ -39,6 +53,11 @@ namespace SpinnakerNET
     {
         QUARTER_RESOLUTION = 0,
         FULL_RESOLUTION = 1,
+        /// <summary>
+        /// The names the GUI library uses: half the width and height is a quarter of the pixels.
+        /// </summary>
+        HALF_POLARIZATION = QUARTER_RESOLUTION,
+        FULL_POLARIZATION = FULL_RESOLUTION,
     }
 }
 
