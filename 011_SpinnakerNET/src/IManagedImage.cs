@@ -258,6 +258,7 @@ public interface IManagedImage : IDisposable
 
     void ConvertToWriteAbleBitmap(PixelFormatEnums format, IManagedImage destImage);
 
+    IManagedImage ExtractPolarization(PolarizationAlgorithm algorithm, PolarizationResolution resolution);
     void CalculateStatistics(ManagedImageStatistics statistics);
 
     /// <summary>

@@ -90,7 +90,7 @@ namespace SpinnakerNET
     } // end of class ManagedLoggingEventHandler
 
     // Singleton class 
-    internal class ManagedLogger
+    internal partial class ManagedLogger
     {
 
         #region Singleton 

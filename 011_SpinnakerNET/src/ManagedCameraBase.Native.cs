@@ -211,9 +211,9 @@ namespace SpinnakerNET
             return m_pNativeCameraBase != null && Native.Interface.Cameras.Contains(Native);
         }
 
-        public unsafe void RegisterEventHandler(ManagedEventHandler eventHandler, string eventName)
+        public void RegisterEventHandler(ManagedEventHandler eventHandler, string eventName)
         {
-            eventHandler.m_pNativeEvent = (Spinnaker.EventHandler*)SimulatedEventHandler.Register(Native.EventHandlers, eventHandler, eventName);
+            SimulatedEventHandler.Register(Native.EventHandlers, eventHandler, eventName);
         }
 
         public void RegisterEventHandler(ManagedEventHandler eventHandler)
@@ -221,11 +221,9 @@ namespace SpinnakerNET
             RegisterEventHandler(eventHandler, null);
         }
 
-        public unsafe void UnregisterEventHandler(ManagedEventHandler eventHandler)
+        public void UnregisterEventHandler(ManagedEventHandler eventHandler)
         {
             SimulatedEventHandler.Unregister(Native.EventHandlers, eventHandler);
-            NativeHeap.Free(eventHandler.m_pNativeEvent);
-            eventHandler.m_pNativeEvent = null;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace SpinnakerNET
     /// <summary>
     /// Holds a native chunk pointer it does not own, so disposal frees nothing.
     /// </summary>
-    public class ManagedChunkData : IDisposable
+    public partial class ManagedChunkData : IDisposable
     {
         unsafe private Spinnaker.ChunkData* m_NativeChunkData;
 

@@ -24,7 +24,30 @@ namespace SpinnakerNET
             m_pNativeImagePtr = image;
         }
 
-        private SimulatedImage Native
+        /// <summary>
+        /// An image of that size and format over pData, which stays the caller's memory, or over
+        /// memory of its own where pData is null.
+        /// </summary>
+        public ManagedImage(UInt32 width, UInt32 height, UInt32 offsetX, UInt32 offsetY, PixelFormatEnums pixelFormat, void* pData)
+            : this()
+        {
+            ResetImage(width, height, offsetX, offsetY, pixelFormat, pData);
+        }
+
+        /// <summary>
+        /// The algorithm that Convert uses where it is given DEFAULT or none.
+        /// </summary>
+        public static ColorProcessingAlgorithm GetDefaultColorProcessing()
+        {
+            return SimulatedImage.DefaultColorProcessing;
+        }
+
+        public static void SetDefaultColorProcessing(ColorProcessingAlgorithm colorAlgorithm)
+        {
+            SimulatedImage.DefaultColorProcessing = colorAlgorithm;
+        }
+
+        internal SimulatedImage Native
         {
             get
             {
@@ -85,6 +108,14 @@ namespace SpinnakerNET
         public virtual UInt32 BitsPerPixel
         {
             get { return (UInt32)Native.BitsPerPixel; }
+        }
+
+        /// <summary>
+        /// The samples per pixel: 1 for grey, Bayer and polarized formats, 3 or 4 for colour.
+        /// </summary>
+        public virtual UInt32 NumChannels
+        {
+            get { return (UInt32)Native.Channels; }
         }
 
         public virtual UInt32 OffsetX
@@ -359,6 +390,17 @@ namespace SpinnakerNET
             return BitmapSource.Create((int)Width, (int)Height, 96, 96, format, null, DataPtr, (int)DataSize, (int)Stride);
         }
 #endif
+
+        /// <summary>
+        /// A new image of the polarization quantity the algorithm names, from this Polarized8
+        /// (giving grey) or BayerRGPolarized8 (giving colour) image, at half or full size.
+        /// </summary>
+        public virtual IManagedImage ExtractPolarization(PolarizationAlgorithm algorithm, PolarizationResolution resolution)
+        {
+            ManagedImage extracted = new ManagedImage();
+            ImageUtility.Extract(Native, extracted.Native, algorithm, resolution == PolarizationResolution.FULL_RESOLUTION);
+            return extracted;
+        }
 
         public virtual void CalculateStatistics(ManagedImageStatistics statistics)
         {

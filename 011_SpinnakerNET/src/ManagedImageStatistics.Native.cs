@@ -14,13 +14,52 @@ namespace SpinnakerNET
             m_pImageStats = (Spinnaker.ImageStatistics*)NativeHeap.Alloc(new SimulatedStatistics());
         }
 
-        private unsafe SimulatedStatistics.Channel Of(StatisticsChannel channel)
+        private unsafe SimulatedStatistics Native
         {
-            if (m_pImageStats == null)
+            get
             {
-                throw new ObjectDisposedException(ToString());
+                if (m_pImageStats == null)
+                {
+                    throw new ObjectDisposedException(ToString());
+                }
+                return NativeHeap.Get<SimulatedStatistics>(m_pImageStats);
             }
-            return NativeHeap.Get<SimulatedStatistics>(m_pImageStats).Of(Translate.translate(channel));
+        }
+
+        private SimulatedStatistics.Channel Of(StatisticsChannel channel)
+        {
+            return Native.Of(Translate.translate(channel));
+        }
+
+        /// <summary>
+        /// Whether CalculateStatistics fills the channel; all are on at first.
+        /// </summary>
+        public bool GetChannelStatus(StatisticsChannel channel)
+        {
+            return Native.Enabled[(int)Translate.translate(channel)];
+        }
+
+        public void EnableAll()
+        {
+            Enable(channel => true);
+        }
+
+        public void DisableAll()
+        {
+            Enable(channel => false);
+        }
+
+        public void EnableGreyOnly()
+        {
+            Enable(channel => channel == Spinnaker.StatisticsChannel.Grey);
+        }
+
+        private void Enable(Func<Spinnaker.StatisticsChannel, bool> enabled)
+        {
+            for (int channel = 0; channel < Native.Enabled.Length; channel++)
+            {
+                Native.Enabled[channel] = enabled((Spinnaker.StatisticsChannel)channel);
+            }
         }
 
         /// <summary>
@@ -42,7 +81,8 @@ namespace SpinnakerNET
         }
 
         /// <summary>
-        /// How many distinct values the pixels have in the channel.
+        /// How many values a pixel can have in the channel: the histogram's length, which follows
+        /// the bit depth.
         /// </summary>
         public void GetNumPixelValues(StatisticsChannel channel, ref UInt32 numPixelValues)
         {

@@ -6,7 +6,7 @@ namespace SpinnakerNET
     /// <summary>
     /// Managed inference bounding box
     /// </summary>
-    public class ManagedInferenceBoundingBox : IDisposable
+    public partial class ManagedInferenceBoundingBox : IDisposable
     {
         unsafe private Spinnaker.InferenceBoundingBox* m_nativeBoundingBox;
 

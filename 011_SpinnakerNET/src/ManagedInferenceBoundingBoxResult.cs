@@ -6,7 +6,7 @@ namespace SpinnakerNET
     /// <summary>
     /// Manages an inference bounding box result.
     /// </summary>
-    public class ManagedInferenceBoundingBoxResult : IDisposable
+    public partial class ManagedInferenceBoundingBoxResult : IDisposable
     {
         unsafe private Spinnaker.InferenceBoundingBoxResult* m_nativeResult;
 

@@ -71,16 +71,14 @@ namespace SpinnakerNET
             return m_pTLNodeMap;
         }
 
-        public unsafe void RegisterEventHandler(ManagedEventHandler eventHandler)
+        public void RegisterEventHandler(ManagedEventHandler eventHandler)
         {
-            eventHandler.m_pNativeEvent = (Spinnaker.EventHandler*)SimulatedEventHandler.Register(Native.EventHandlers, eventHandler, null);
+            SimulatedEventHandler.Register(Native.EventHandlers, eventHandler, null);
         }
 
-        public unsafe void UnregisterEventHandler(ManagedEventHandler eventHandler)
+        public void UnregisterEventHandler(ManagedEventHandler eventHandler)
         {
             SimulatedEventHandler.Unregister(Native.EventHandlers, eventHandler);
-            NativeHeap.Free(eventHandler.m_pNativeEvent);
-            eventHandler.m_pNativeEvent = null;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace SpinnakerNET
 
         /// <summary>
         /// The interfaces, each wrapped anew; updateInterface is kept for the callers, since the
-        /// system's interfaces do not change.
+        /// system's interface list follows arrivals and removals as they happen.
         /// </summary>
         public unsafe ManagedInterfaceList GetInterfaces([MarshalAs(UnmanagedType.U1)] Boolean updateInterface)
         {
@@ -116,7 +116,8 @@ namespace SpinnakerNET
         }
 
         /// <summary>
-        /// The system's one interface is always present, so there is nothing to rebuild.
+        /// The interface list follows arrivals and removals as they happen, so there is nothing
+        /// to rebuild.
         /// </summary>
         public void UpdateInterfaceList()
         {
@@ -130,6 +131,48 @@ namespace SpinnakerNET
         public void UnregisterLoggingEventHandler()
         {
             ManagedLogger.Instance.UnregisterLoggingEventHandler();
+        }
+
+        public void UnregisterLoggingEventHandler(ManagedLoggingEventHandler loggingCallback)
+        {
+            ManagedLogger.Instance.UnregisterLoggingEventHandler(loggingCallback);
+        }
+
+        /// <summary>
+        /// Logging events reach the handlers from this level up: those whose level number is at
+        /// most its number.
+        /// </summary>
+        public void SetLoggingEventPriorityLevel(ManagedLoggingLevel level)
+        {
+            ManagedLogger.Instance.SetLoggingCallbackPriority(level);
+        }
+
+        /// <summary>
+        /// A ManagedSystemEventHandler registered here hears of interfaces arriving and being
+        /// removed.
+        /// </summary>
+        public void RegisterEventHandler(ManagedEventHandler eventHandler)
+        {
+            SimulatedEventHandler.Register(Native.EventHandlers, eventHandler, null);
+        }
+
+        public void UnregisterEventHandler(ManagedEventHandler eventHandler)
+        {
+            SimulatedEventHandler.Unregister(Native.EventHandlers, eventHandler);
+        }
+
+        /// <summary>
+        /// A ManagedInterfaceEventHandler registered here hears of the cameras arriving on and
+        /// removed from every interface.
+        /// </summary>
+        public void RegisterInterfaceEventHandler(ManagedEventHandler eventHandler)
+        {
+            SimulatedEventHandler.Register(Native.InterfaceEventHandlers, eventHandler, null);
+        }
+
+        public void UnregisterInterfaceEventHandler(ManagedEventHandler eventHandler)
+        {
+            SimulatedEventHandler.Unregister(Native.InterfaceEventHandlers, eventHandler);
         }
 
         public List<ActionCommandResult> SendActionCommand(UInt32 deviceKey, UInt32 groupKey, UInt32 groupMask, [Optional] ulong? actionTime)

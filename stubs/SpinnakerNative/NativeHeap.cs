@@ -1,13 +1,14 @@
-// Stand-in for the native camera library's heap, its errors and the static helpers that
-// SpinnakerNET calls in it (Spinnaker.Module1, SpinnakerNET.Module1, Spinnaker.GenApi.Node and
-// Port, integer_node, registry_node, SpinnakerNET.Helper). A native pointer is the value of a
-// GCHandle to the simulated object behind it; NativeHeap maps it back.
+// Stand-in for the native camera library's heap, its errors, its logger and the static helpers
+// that SpinnakerNET calls in it (Spinnaker.Module1, SpinnakerNET.Module1, NativeMethods,
+// Spinnaker.GenApi.Node and Port, integer_node, registry_node, SpinnakerNET.Helper). A native
+// pointer is the value of a GCHandle to the simulated object behind it; NativeHeap maps it back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Threading;
 using SpinnakerNET;
 using SpinnakerNET.Internal;
 
@@ -60,6 +61,7 @@ namespace SpinnakerNET.Internal
             exception.Data["Native.BuildDate"] = built.ToString("MMM dd yyyy", CultureInfo.InvariantCulture);
             exception.Data["Native.BuildTime"] = built.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
             exception.Data["Native.ErrorMessage"] = message;
+            Spinnaker.Module1.Log(ManagedLoggingLevel.LOG_LEVEL_ERROR, message);
             return exception;
         }
     }
@@ -90,6 +92,39 @@ namespace Spinnaker
                 LoggingRedirectors.Remove((IntPtr)block);
             }
             Marshal.FreeHGlobal((IntPtr)block);
+        }
+
+        /// <summary>
+        /// Logs one event of the native library: it reaches the logging redirectors and the
+        /// registered logging handlers when its level is at or above the logger's priority, that
+        /// is when its number is at most the priority's (OFF lets none through).
+        /// </summary>
+        internal static void Log(ManagedLoggingLevel level, string message)
+        {
+            ManagedLogger logger = ManagedLogger.Instance;
+            if (level < ManagedLoggingLevel.LOG_LEVEL_FATAL || level > logger.GetLoggingCallbackPriority())
+            {
+                return;
+            }
+            LoggingEventData data = new LoggingEventData
+            {
+                Message = message,
+                Logger = "Spinnaker",
+                Level = level,
+                Timestamp = DateTime.Now,
+                ThreadName = Thread.CurrentThread.Name ?? Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture),
+                Domain = AppDomain.CurrentDomain.FriendlyName,
+            };
+            lock (LoggingRedirectors)
+            {
+                IntPtr handle = NativeHeap.Alloc(data);
+                foreach (OnLoggingEventDelegate redirector in new List<OnLoggingEventDelegate>(LoggingRedirectors.Values))
+                {
+                    redirector((LoggingEventDataPtr*)handle);
+                }
+                NativeHeap.Free((void*)handle);
+                logger.Log(new ManagedLoggingEventData(data.Message, data.Logger, data.Level, data.Timestamp, data.ThreadName, null, data.Domain, null));
+            }
         }
 
         internal static SpinnakerNET.LoggingEventRedirector* ManagedLoggingEventNew(SpinnakerNET.LoggingEventRedirector* block, OnLoggingEventDelegate onLoggingEvent, int references)
@@ -134,6 +169,51 @@ namespace SpinnakerNET
         internal static void free(void* block)
         {
             Marshal.FreeHGlobal((IntPtr)block);
+        }
+    }
+
+    /// <summary>
+    /// Native helpers of events and inference results. A native event is a SimulatedEventHandler;
+    /// an inference result is an InferenceBoundingBox[], and a box lies in memory of its own.
+    /// </summary>
+    internal static unsafe class NativeMethods
+    {
+        internal static sbyte* GetDeviceEventMessage(Spinnaker.Event* nativeEvent)
+        {
+            return (sbyte*)NativeHeap.Get<Spinnaker.GenTL.SimulatedEventHandler>(nativeEvent).Message;
+        }
+
+        internal static string ManagedString(sbyte* text)
+        {
+            return Helper.ToManagedString(text);
+        }
+
+        /// <summary>
+        /// The version of the inference chunk's layout.
+        /// </summary>
+        internal static sbyte GetVersion(Spinnaker.InferenceBoundingBoxResult* result)
+        {
+            return 1;
+        }
+
+        internal static short GetNumBoundingBox(Spinnaker.InferenceBoundingBoxResult* result)
+        {
+            return (short)NativeHeap.Get<Spinnaker.InferenceBoundingBox[]>(result).Length;
+        }
+
+        internal static sbyte GetBoundingBoxSize(Spinnaker.InferenceBoundingBoxResult* result)
+        {
+            return (sbyte)sizeof(Spinnaker.InferenceBoundingBox);
+        }
+
+        internal static void Delete(Spinnaker.InferenceBoundingBoxResult* result)
+        {
+            NativeHeap.Free(result);
+        }
+
+        internal static void Delete(Spinnaker.InferenceBoundingBox* box)
+        {
+            Marshal.FreeHGlobal((IntPtr)box);
         }
     }
 

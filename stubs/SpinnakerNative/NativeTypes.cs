@@ -42,6 +42,33 @@ namespace Spinnaker
     }
 
     /// <summary>
+    /// The inference boxes of an image's chunk data: an InferenceBoundingBox[].
+    /// </summary>
+    internal struct InferenceBoundingBoxResult
+    {
+    }
+
+    /// <summary>
+    /// One inference box, in native memory as the camera sends it: the box type first, then its
+    /// class, confidence and the coordinates of its shape, in pixels.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct InferenceBoundingBox
+    {
+        public int boxType;
+        public float confidence;
+        public float rotationAngle;
+        public short classId;
+        public short topLeftX;
+        public short topLeftY;
+        public short bottomRightX;
+        public short bottomRightY;
+        public short centerX;
+        public short centerY;
+        public short radius;
+    }
+
+    /// <summary>
     /// The statistics of an image: a SimulatedStatistics.
     /// </summary>
     internal struct ImageStatistics

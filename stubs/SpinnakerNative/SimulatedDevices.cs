@@ -3,12 +3,16 @@
 // transport-layer device node map readable before Init, a stream node map, and a device node map
 // with its features and their access rules. While it acquires, a camera delivers one frame per
 // software trigger when TriggerMode is On and a steady stream at its frame rate when it is Off;
-// frame pixels follow from the frame number, the pixel position and the camera. Registered
-// event handlers are kept on the camera and the interface for the events to reach them.
+// frame pixels follow from the frame number, the pixel position and the camera. The events reach
+// the handlers registered for them: each frame the image handlers of its camera (instead of
+// GetNextImage), the end of each exposure the device event handlers where EventNotification is
+// On, and the arrival and removal of cameras and interfaces, which SimulatedDevices' calls
+// simulate, the interface and system handlers. Operations and errors go to the native logger.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
@@ -30,6 +34,13 @@ namespace Spinnaker.GenTL
         internal readonly List<SimulatedInterface> Interfaces = new List<SimulatedInterface>();
         internal readonly SimulatedNodeMap NodeMap = new SimulatedNodeMap("Simulated Transport Layer", Vendor, "GenTL");
         internal readonly IntPtr Handle;
+
+        /// <summary>
+        /// The system's handlers of interface arrival and removal, and the interface handlers
+        /// registered on the system, which hear of the cameras on every interface.
+        /// </summary>
+        internal readonly List<SimulatedEventHandler> EventHandlers = new List<SimulatedEventHandler>();
+        internal readonly List<SimulatedEventHandler> InterfaceEventHandlers = new List<SimulatedEventHandler>();
         internal const string Vendor = "Simulated Cameras";
 
         private SimulatedSystem()
@@ -122,19 +133,145 @@ namespace Spinnaker.GenTL
         internal IntPtr Message;
 
         /// <summary>
-        /// Adds the handler, for the named event or for all where the name is null, and gives the
-        /// address of its native end.
+        /// Adds the handler, for the named event or for all where the name is null, and gives it
+        /// the address of its native end.
         /// </summary>
-        internal static IntPtr Register(List<SimulatedEventHandler> handlers, object handler, string eventName)
+        internal static unsafe void Register(List<SimulatedEventHandler> handlers, ManagedEventHandler handler, string eventName)
         {
             SimulatedEventHandler registration = new SimulatedEventHandler { Handler = handler, EventName = eventName };
-            handlers.Add(registration);
-            return NativeHeap.Alloc(registration);
+            lock (handlers)
+            {
+                handlers.Add(registration);
+            }
+            handler.m_pNativeEvent = (EventHandler*)NativeHeap.Alloc(registration);
         }
 
-        internal static void Unregister(List<SimulatedEventHandler> handlers, object handler)
+        internal static unsafe void Unregister(List<SimulatedEventHandler> handlers, ManagedEventHandler handler)
         {
-            handlers.RemoveAll(registration => registration.Handler == handler);
+            lock (handlers)
+            {
+                foreach (SimulatedEventHandler registration in handlers.FindAll(registration => registration.Handler == handler))
+                {
+                    Marshal.FreeHGlobal(registration.Message);
+                    handlers.Remove(registration);
+                }
+            }
+            NativeHeap.Free(handler.m_pNativeEvent);
+            handler.m_pNativeEvent = null;
+        }
+
+        /// <summary>
+        /// The registrations of handlers of type T for the named event, those for all events
+        /// included.
+        /// </summary>
+        internal static List<SimulatedEventHandler> Of<T>(List<SimulatedEventHandler> handlers, string eventName = null)
+        {
+            lock (handlers)
+            {
+                return handlers.FindAll(registration => registration.Handler is T && (registration.EventName == null || registration.EventName == eventName));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The calls that plug and unplug the simulated hardware. Each raises the arrival or removal
+    /// events at once, on the calling thread, and logs it; the cameras of an interface list it
+    /// at their next update.
+    /// </summary>
+    public static class SimulatedDevices
+    {
+        private static readonly List<SimulatedCamera> unplugged = new List<SimulatedCamera>();
+
+        /// <summary>
+        /// Plugs in the camera with this serial number (digits): one that was unplugged comes back
+        /// with its settings, on its interface while that is there; another is a new camera on the
+        /// first interface.
+        /// </summary>
+        public static void ConnectCamera(string serialNumber)
+        {
+            SimulatedSystem system = SimulatedSystem.Instance;
+            SimulatedCamera camera = unplugged.Find(c => c.SerialNumber == serialNumber);
+            if (camera == null && system.Interfaces.Exists(i => i.Cameras.Exists(c => c.SerialNumber == serialNumber)))
+            {
+                return;
+            }
+            SimulatedInterface owner = camera != null && system.Interfaces.Contains(camera.Interface) ? camera.Interface : system.Interfaces[0];
+            camera = camera ?? new SimulatedCamera(owner, serialNumber, (int)(ulong.Parse(serialNumber) % 256));
+            unplugged.Remove(camera);
+            camera.Interface = owner;
+            owner.Cameras.Add(camera);
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_NOTICE, "Camera " + serialNumber + " arrived on " + owner.Id);
+            foreach (SimulatedEventHandler registration in SimulatedEventHandler.Of<ManagedInterfaceEventHandler>(owner.EventHandlers).Concat(SimulatedEventHandler.Of<ManagedInterfaceEventHandler>(system.InterfaceEventHandlers)))
+            {
+                ((ManagedInterfaceEventHandler)registration.Handler).CallOnDeviceArrival(ulong.Parse(serialNumber));
+            }
+        }
+
+        /// <summary>
+        /// Unplugs the camera with this serial number; a camera that was streaming stops.
+        /// </summary>
+        public static void DisconnectCamera(string serialNumber)
+        {
+            SimulatedSystem system = SimulatedSystem.Instance;
+            SimulatedCamera camera = system.Interfaces.SelectMany(i => i.Cameras).FirstOrDefault(c => c.SerialNumber == serialNumber);
+            if (camera == null)
+            {
+                return;
+            }
+            if (camera.Streaming)
+            {
+                camera.EndAcquisition();
+            }
+            camera.Interface.Cameras.Remove(camera);
+            unplugged.Add(camera);
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_NOTICE, "Camera " + serialNumber + " was removed from " + camera.Interface.Id);
+            foreach (SimulatedEventHandler registration in SimulatedEventHandler.Of<ManagedInterfaceEventHandler>(camera.Interface.EventHandlers).Concat(SimulatedEventHandler.Of<ManagedInterfaceEventHandler>(system.InterfaceEventHandlers)))
+            {
+                ((ManagedInterfaceEventHandler)registration.Handler).CallOnDeviceRemoval(ulong.Parse(serialNumber));
+            }
+        }
+
+        /// <summary>
+        /// Plugs in an interface with this ID, with no cameras on it.
+        /// </summary>
+        public static void ConnectInterface(string interfaceId)
+        {
+            SimulatedSystem system = SimulatedSystem.Instance;
+            if (system.Interfaces.Exists(i => i.Id == interfaceId))
+            {
+                return;
+            }
+            system.Interfaces.Add(new SimulatedInterface(interfaceId));
+            system.NodeMap["InterfaceSelector"].Max = system.Interfaces.Count - 1;
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_NOTICE, "Interface " + interfaceId + " arrived");
+            foreach (SimulatedEventHandler registration in SimulatedEventHandler.Of<ManagedSystemEventHandler>(system.EventHandlers))
+            {
+                ((ManagedSystemEventHandler)registration.Handler).CallOnInterfaceArrival(interfaceId);
+            }
+        }
+
+        /// <summary>
+        /// Unplugs the interface with this ID, after unplugging its cameras.
+        /// </summary>
+        public static void DisconnectInterface(string interfaceId)
+        {
+            SimulatedSystem system = SimulatedSystem.Instance;
+            SimulatedInterface gone = system.Interfaces.Find(i => i.Id == interfaceId);
+            if (gone == null)
+            {
+                return;
+            }
+            foreach (SimulatedCamera camera in gone.Cameras.ToArray())
+            {
+                DisconnectCamera(camera.SerialNumber);
+            }
+            system.Interfaces.Remove(gone);
+            system.NodeMap["InterfaceSelector"].Max = Math.Max(system.Interfaces.Count - 1, 0);
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_NOTICE, "Interface " + interfaceId + " was removed");
+            foreach (SimulatedEventHandler registration in SimulatedEventHandler.Of<ManagedSystemEventHandler>(system.EventHandlers))
+            {
+                ((ManagedSystemEventHandler)registration.Handler).CallOnInterfaceRemoval(interfaceId);
+            }
         }
     }
 
@@ -158,7 +295,7 @@ namespace Spinnaker.GenTL
             NodeMap = Device();
         }
 
-        internal readonly SimulatedInterface Interface;
+        internal SimulatedInterface Interface;
         internal readonly string SerialNumber;
         internal readonly IntPtr Handle;
         internal readonly SimulatedNodeMap TLDeviceNodeMap;
@@ -189,6 +326,7 @@ namespace Spinnaker.GenTL
         internal void Init()
         {
             Initialized = true;
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_INFO, "Camera " + SerialNumber + " initialized");
         }
 
         internal void DeInit()
@@ -198,6 +336,7 @@ namespace Spinnaker.GenTL
                 EndAcquisition();
             }
             Initialized = false;
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_INFO, "Camera " + SerialNumber + " deinitialized");
         }
 
         internal void BeginAcquisition()
@@ -216,6 +355,7 @@ namespace Spinnaker.GenTL
                 acquired = 0;
                 timer = new Timer(FreeRun, null, Period, Timeout.Infinite);
             }
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_INFO, "Camera " + SerialNumber + " started acquisition");
         }
 
         internal void EndAcquisition()
@@ -235,6 +375,7 @@ namespace Spinnaker.GenTL
                 output.Clear();
                 Monitor.PulseAll(sync);
             }
+            Module1.Log(ManagedLoggingLevel.LOG_LEVEL_INFO, "Camera " + SerialNumber + " ended acquisition");
         }
 
         /// <summary>
@@ -313,11 +454,14 @@ namespace Spinnaker.GenTL
         }
 
         /// <summary>
-        /// Takes a frame into the stream's buffers as its buffer handling mode says; a frame that
-        /// finds no free buffer, or that pushes one out, counts as lost.
+        /// Takes a frame: each registered image handler gets a copy of its own, to dispose, or
+        /// else the frame goes to the stream's buffers (Queue). Then the end of its exposure is a
+        /// device event where EventNotification is On.
         /// </summary>
         private void Deliver()
         {
+            SimulatedImage image;
+            List<SimulatedEventHandler> handlers;
             lock (sync)
             {
                 long limit = Is("AcquisitionMode", "SingleFrame") ? 1 : Is("AcquisitionMode", "MultiFrame") ? (long)NodeMap["AcquisitionFrameCount"].Value : long.MaxValue;
@@ -326,32 +470,78 @@ namespace Spinnaker.GenTL
                     return;
                 }
                 acquired++;
-                SimulatedImage image = NewFrame();
-                string handling = TLStreamNodeMap["StreamBufferHandlingMode"].ValueString();
-                if (output.Count >= BufferCount && handling == "OldestFirst")
+                image = NewFrame();
+                handlers = SimulatedEventHandler.Of<ManagedImageEventHandler>(EventHandlers);
+                if (handlers.Count == 0)
                 {
-                    image.Free();
-                    lost++;
-                    return;
-                }
-                while (output.Count > 0 && (output.Count >= BufferCount || handling == "NewestOnly"))
-                {
-                    LinkedListNode<SimulatedImage> dropped = handling == "NewestFirst" ? output.Last : output.First;
-                    dropped.Value.Free();
-                    output.Remove(dropped);
-                    lost++;
-                }
-                if (handling == "NewestFirst")
-                {
-                    output.AddFirst(image);
+                    Queue(image);
                 }
                 else
                 {
-                    output.AddLast(image);
+                    delivered++;
                 }
-                delivered++;
-                Monitor.PulseAll(sync);
             }
+            ulong frameId = image.FrameID;
+            foreach (SimulatedEventHandler registration in handlers)
+            {
+                SimulatedImage copy = new SimulatedImage { InUse = true };
+                image.CopyTo(copy);
+                ((ManagedImageEventHandler)registration.Handler).CallOnImageEvent(new ManagedImage((ImagePtr*)NativeHeap.Alloc(copy)));
+            }
+            if (handlers.Count > 0)
+            {
+                image.Free();
+            }
+            if (Is("EventNotification", "On"))
+            {
+                RaiseDeviceEvent("EventExposureEnd", "ExposureEnd of frame " + frameId);
+            }
+        }
+
+        /// <summary>
+        /// Gives each device event handler registered for the event, or for all, the event's name
+        /// and message.
+        /// </summary>
+        private void RaiseDeviceEvent(string eventName, string message)
+        {
+            foreach (SimulatedEventHandler registration in SimulatedEventHandler.Of<ManagedDeviceEventHandler>(EventHandlers, eventName))
+            {
+                Marshal.FreeHGlobal(registration.Message);
+                registration.Message = Marshal.StringToHGlobalAnsi(message);
+                ((ManagedDeviceEventHandler)registration.Handler).CallOnDeviceEvent(eventName);
+            }
+        }
+
+        /// <summary>
+        /// Takes a frame into the stream's buffers as its buffer handling mode says; a frame that
+        /// finds no free buffer, or that pushes one out, counts as lost.
+        /// </summary>
+        private void Queue(SimulatedImage image)
+        {
+            string handling = TLStreamNodeMap["StreamBufferHandlingMode"].ValueString();
+            if (output.Count >= BufferCount && handling == "OldestFirst")
+            {
+                image.Free();
+                lost++;
+                return;
+            }
+            while (output.Count > 0 && (output.Count >= BufferCount || handling == "NewestOnly"))
+            {
+                LinkedListNode<SimulatedImage> dropped = handling == "NewestFirst" ? output.Last : output.First;
+                dropped.Value.Free();
+                output.Remove(dropped);
+                lost++;
+            }
+            if (handling == "NewestFirst")
+            {
+                output.AddFirst(image);
+            }
+            else
+            {
+                output.AddLast(image);
+            }
+            delivered++;
+            Monitor.PulseAll(sync);
         }
 
         private long BufferCount
@@ -408,7 +598,46 @@ namespace Spinnaker.GenTL
                     }
                 }
             }
+            if (NodeMap["InferenceEnable"].Value != 0)
+            {
+                image.Inference = Infer(image, Is("InferenceNetworkTypeSelector", "Detection"));
+            }
             return image;
+        }
+
+        /// <summary>
+        /// The inference the camera runs on a frame when InferenceEnable is on: its network sees
+        /// the brightest quarter of the frame, with the quarter's number (0 top left to 3 bottom
+        /// right) as the class and its mean brightness as the confidence; a detection network
+        /// also gives the quarter as a rectangle box.
+        /// </summary>
+        private static SimulatedInference Infer(SimulatedImage image, bool detection)
+        {
+            double[] sums = new double[4];
+            for (int y = 0; y < image.Height; y++)
+            {
+                for (int x = 0; x < image.Width; x++)
+                {
+                    int r, g, b;
+                    image.Sample(x, y, true, out r, out g, out b);
+                    sums[y * 2 / image.Height * 2 + x * 2 / image.Width] += SimulatedImage.Luma(r, g, b);
+                }
+            }
+            int best = Array.IndexOf(sums, sums.Max());
+            int width = image.Width / 2;
+            int height = image.Height / 2;
+            float confidence = (float)(sums[best] / (width * height) / 65535);
+            InferenceBoundingBox box = new InferenceBoundingBox
+            {
+                boxType = (int)InferenceBoundingBoxType.RECTANGLE,
+                classId = (short)best,
+                confidence = confidence,
+                topLeftX = (short)(best % 2 * width),
+                topLeftY = (short)(best / 2 * height),
+                bottomRightX = (short)(best % 2 * width + width - 1),
+                bottomRightY = (short)(best / 2 * height + height - 1),
+            };
+            return new SimulatedInference { Result = best, Confidence = confidence, FrameId = (long)image.FrameID, Boxes = detection ? new[] { box } : new InferenceBoundingBox[0] };
         }
 
         private SimulatedNodeMap TransportLayerDevice()
@@ -477,7 +706,7 @@ namespace Spinnaker.GenTL
             height.Written = () => offsetY.Max = SensorHeight - height.Value;
             offsetX.Written = () => width.Max = SensorWidth - offsetX.Value;
             offsetY.Written = () => height.Max = SensorHeight - offsetY.Value;
-            map.AddEnum("PixelFormat", "ImageFormatControl", typeof(PixelFormatEnums), "Mono8", "Mono8", "Mono16", "RGB8", "BayerRG8").Rule = UnlessStreaming;
+            map.AddEnum("PixelFormat", "ImageFormatControl", typeof(PixelFormatEnums), "Mono8", "Mono8", "Mono16", "RGB8", "BayerRG8", "Polarized8").Rule = UnlessStreaming;
             map.AddEnum("AdcBitDepth", "ImageFormatControl", null, "Bit8", "Bit8", "Bit10", "Bit12").Rule = UnlessStreaming;
             map.AddEnum("AcquisitionMode", "AcquisitionControl", null, "Continuous", "Continuous", "SingleFrame", "MultiFrame").Rule = UnlessStreaming;
             map.Add(new SimulatedNode("AcquisitionFrameCount", NodeKind.Integer) { Value = 10, Min = 1, Max = 10000, Rule = UnlessStreaming }, "AcquisitionControl");
@@ -496,6 +725,10 @@ namespace Spinnaker.GenTL
             map.AddEnum("GainAuto", "AnalogControl", typeof(GainAutoEnums), "Off", "Off", "Once", "Continuous");
             map.Add(new SimulatedNode("Gain", NodeKind.Float) { Max = 48, Unit = "dB", Rule = () => Is("GainAuto", "Off") ? AccessMode.RW : AccessMode.RO }, "AnalogControl");
             map.AddEnum("BalanceWhiteAuto", "AnalogControl", null, "Off", "Off", "Once", "Continuous");
+            SimulatedNode eventSelector = map.AddEnum("EventSelector", "EventControl", typeof(EventSelectorEnums), "ExposureEnd", "ExposureEnd");
+            eventSelector.Selected.Add(map.AddEnum("EventNotification", "EventControl", typeof(EventNotificationEnums), "Off", "Off", "On"));
+            map.Add(new SimulatedNode("InferenceEnable", NodeKind.Boolean), "InferenceControl");
+            map.AddEnum("InferenceNetworkTypeSelector", "InferenceControl", null, "Detection", "Classification", "Detection");
             return map;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the native images of the camera library: pixel buffers in unmanaged memory with
 // their frame information, real pixel format conversion, saving through System.Drawing (BMP,
-// JPEG, PNG, TIFF) or written by hand (PGM, PPM, raw), and image statistics.
+// JPEG, PNG, TIFF) or written by hand (PGM, PPM, raw), the inference results of their chunk data,
+// and image statistics.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -34,7 +35,13 @@ namespace Spinnaker
         internal ImageStatus Status;
         internal bool InUse;
         internal ColorProcessingAlgorithm ColorProcessing;
+        internal SimulatedInference Inference;
         private bool ownsData;
+
+        /// <summary>
+        /// The algorithm that Convert uses where DEFAULT is asked for.
+        /// </summary>
+        internal static ColorProcessingAlgorithm DefaultColorProcessing = ColorProcessingAlgorithm.NEAREST_NEIGHBOR;
 
         internal int BitsPerPixel
         {
@@ -53,7 +60,15 @@ namespace Spinnaker
 
         internal bool IsColor
         {
-            get { return PixelFormat != PixelFormatEnums.Mono8 && PixelFormat != PixelFormatEnums.Mono16; }
+            get { return PixelFormat != PixelFormatEnums.Mono8 && PixelFormat != PixelFormatEnums.Mono16 && PixelFormat != PixelFormatEnums.Polarized8; }
+        }
+
+        /// <summary>
+        /// The samples per pixel: one for grey, Bayer and polarized formats.
+        /// </summary>
+        internal int Channels
+        {
+            get { return PixelFormat == PixelFormatEnums.RGBa8 || PixelFormat == PixelFormatEnums.BGRa8 ? 4 : PixelFormat == PixelFormatEnums.RGB8 || PixelFormat == PixelFormatEnums.BGR8 ? 3 : 1; }
         }
 
         /// <summary>
@@ -65,6 +80,8 @@ namespace Spinnaker
             {
                 case PixelFormatEnums.Mono8:
                 case PixelFormatEnums.BayerRG8:
+                case PixelFormatEnums.Polarized8:
+                case PixelFormatEnums.BayerRGPolarized8:
                     return 8;
                 case PixelFormatEnums.Mono16:
                     return 16;
@@ -100,13 +117,13 @@ namespace Spinnaker
         }
 
         /// <summary>
-        /// Gives the image a new size and format: over data, which stays the caller's, or over
-        /// memory of its own when data is zero.
+        /// Gives the image a new size and format: over data, which stays the caller's, or, when
+        /// data is zero, over the memory it has where that is large enough, else memory of its own.
         /// </summary>
         internal void Reset(int width, int height, int offsetX, int offsetY, PixelFormatEnums format, IntPtr data)
         {
             int size = width * Bits(format) / 8 * height;
-            if (data == IntPtr.Zero && (!ownsData || BufferSize < size))
+            if (data == IntPtr.Zero && BufferSize < size)
             {
                 Free();
                 data = Marshal.AllocHGlobal(Math.Max(size, 1));
@@ -154,13 +171,14 @@ namespace Spinnaker
             target.TimeStamp = TimeStamp;
             target.Status = Status;
             target.ColorProcessing = ColorProcessing;
+            target.Inference = Inference;
         }
 
         /// <summary>
         /// Converts the pixels into target in the given format. A Bayer image is demosaiced over
         /// each 2x2 cell (its red, the mean of its greens, its blue), unless the algorithm is
-        /// NO_COLOR_PROCESSING, which reads the raw values as grey. Grey from colour is the luma
-        /// of ITU-R BT.601.
+        /// NO_COLOR_PROCESSING, which reads the raw values as grey; DEFAULT stands for
+        /// DefaultColorProcessing. Grey from colour is the luma of ITU-R BT.601.
         /// </summary>
         internal void Convert(SimulatedImage target, PixelFormatEnums format, ColorProcessingAlgorithm algorithm)
         {
@@ -176,6 +194,7 @@ namespace Spinnaker
             target.FrameID = FrameID;
             target.TimeStamp = TimeStamp;
             target.Status = Status;
+            algorithm = algorithm == ColorProcessingAlgorithm.DEFAULT ? DefaultColorProcessing : algorithm;
             target.ColorProcessing = algorithm;
             bool demosaic = algorithm != ColorProcessingAlgorithm.NO_COLOR_PROCESSING;
             byte* to = (byte*)target.Data;
@@ -404,9 +423,9 @@ namespace Spinnaker
 
     /// <summary>
     /// The statistics of an image, by channel: the range a value can take, the lowest and highest
-    /// values met, how many distinct values there are, their mean and their histogram. A grey
-    /// image fills Grey alone; a colour image fills every channel, with Grey as luma and hue,
-    /// saturation and lightness scaled to 0..255.
+    /// values met, how many values a pixel can take (the histogram's length), their mean and their
+    /// histogram. A grey image fills Grey alone; a colour image fills every enabled channel, with
+    /// Grey as luma and hue, saturation and lightness scaled to 0..255.
     /// </summary>
     internal sealed unsafe class SimulatedStatistics
     {
@@ -422,6 +441,11 @@ namespace Spinnaker
         }
 
         internal readonly Channel[] Channels = { new Channel(), new Channel(), new Channel(), new Channel(), new Channel(), new Channel(), new Channel() };
+
+        /// <summary>
+        /// The channels that Calculate fills; the others stay empty.
+        /// </summary>
+        internal readonly bool[] Enabled = { true, true, true, true, true, true, true };
 
         internal Channel Of(StatisticsChannel channel)
         {
@@ -461,7 +485,7 @@ namespace Spinnaker
             }
             for (int c = 0; c < Channels.Length; c++)
             {
-                Channels[c] = c < count ? Summary(histograms[c]) : new Channel();
+                Channels[c] = c < count && Enabled[c] ? Summary(histograms[c]) : new Channel();
             }
         }
 
@@ -480,7 +504,7 @@ namespace Spinnaker
 
         private static Channel Summary(int[] histogram)
         {
-            Channel channel = new Channel { RangeMax = (uint)histogram.Length - 1, PixelValueMin = uint.MaxValue, Histogram = histogram };
+            Channel channel = new Channel { RangeMax = (uint)histogram.Length - 1, PixelValueMin = uint.MaxValue, NumPixelValues = (uint)histogram.Length, Histogram = histogram };
             double sum = 0;
             long pixels = 0;
             for (int value = 0; value < histogram.Length; value++)
@@ -489,7 +513,6 @@ namespace Spinnaker
                 {
                     channel.PixelValueMin = Math.Min(channel.PixelValueMin, (uint)value);
                     channel.PixelValueMax = (uint)value;
-                    channel.NumPixelValues++;
                     sum += (double)value * histogram[value];
                     pixels += histogram[value];
                 }
@@ -498,5 +521,16 @@ namespace Spinnaker
             channel.Mean = pixels == 0 ? 0 : (float)(sum / pixels);
             return channel;
         }
+    }
+
+    /// <summary>
+    /// The inference results that a camera sends in an image's chunk data.
+    /// </summary>
+    internal sealed class SimulatedInference
+    {
+        internal double Confidence;
+        internal long Result;
+        internal long FrameId;
+        internal InferenceBoundingBox[] Boxes;
     }
 }
