@@ -11,6 +11,7 @@ using log4net.Core;
 using SpinnakerNET.GenApi;
 using INode = SpinnakerNET.GenApi.INode;
 using Timer = System.Windows.Forms.Timer;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -7,6 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using SpinnakerNET.GenApi;
 using log4net;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

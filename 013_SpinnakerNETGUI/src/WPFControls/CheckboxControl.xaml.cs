@@ -8,6 +8,7 @@ using SpinnakerNET.GenApi;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows.Threading;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -8,6 +8,7 @@ using System.Windows.Input;
 using SpinnakerNET.GUI.Utilities;
 using System.Windows.Threading;
 using System.Windows.Shapes;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using PGrid;
 using SpinnakerNET.GenApi;
 using System.Xml.Linq;
 using SpinnakerNET.GUI.WPFControls;
@@ -498,7 +497,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                 gridFeature = new PropertyGridFeature();
                                 gridFeature.FeatureDisplayName = value.DisplayName;
                                 gridFeature.FeatureName = value.Name;
-                                gridFeature.PGRNodeControl = null;
+                                gridFeature.MELREMEXNodeControl = null;
                                 gridFeature.NodeVisibility = value.Visibility;
                                 gridFeature.Model = this;
                                 gridFeature.Node = value;
@@ -667,7 +666,7 @@ namespace SpinnakerNET.GUI.WPFControls
                         gridFeature = new PropertyGridFeature();
                         gridFeature.FeatureDisplayName = value.DisplayName;
                         gridFeature.FeatureName = value.Name;
-                        gridFeature.PGRNodeControl = null;
+                        gridFeature.MELREMEXNodeControl = null;
                         gridFeature.NodeVisibility = value.Visibility;
                         gridFeature.Model = this;
                         gridFeature.Node = value;
@@ -1069,7 +1068,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
             // A reused control keeps its earlier connection, mapper and styling; only the new
             // feature wrapper gets fresh display and feature names.
-            feature.PGRNodeControl = (UserControl)control;
+            feature.MELREMEXNodeControl = (UserControl)control;
             feature.FeatureDisplayName = value.DisplayName;
             feature.FeatureName = value.Name;
 

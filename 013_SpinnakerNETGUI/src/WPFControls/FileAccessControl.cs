@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Microsoft.Win32;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {
@@ -549,7 +550,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     log.Debug(string.Format("{1}File Access Buffer length: {0}", _fileAccessBufferNode.Length, FormattedSerialNumber));
 
                     byte[] fileBuffer = null;
-                    _fileAccessBufferNode.Read(ref fileBuffer);
+                    _fileAccessBufferNode.Read(out fileBuffer);
                     List<byte> tempFileBuffer = new List<byte>(fileBuffer);
                     // The register is read at its full length, so bytes beyond FileOperationResult
                     // are trimmed. This stops stale buffer contents from leaking into the saved

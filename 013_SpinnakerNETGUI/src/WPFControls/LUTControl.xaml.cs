@@ -12,6 +12,7 @@ using System.Windows.Shapes;
 using Microsoft.Win32;
 using SpinnakerNET.GenApi;
 using log4net;
+using Visibility = System.Windows.Visibility;
 
 
 namespace SpinnakerNET.GUI.WPFControls
@@ -519,7 +520,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 byte [] buffer = new byte[m_lutValueAll.Length];
                 uint [] result = new uint[buffer.Length / 4];
 
-                m_lutValueAll.Read(ref buffer);
+                m_lutValueAll.Read(out buffer);
 
                 // endianness fix;
                 bool deviceIsLittleEndian = DetermineDeviceEndianness();

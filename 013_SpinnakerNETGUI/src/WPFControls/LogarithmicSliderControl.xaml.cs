@@ -9,6 +9,7 @@ using SpinnakerNET;
 using SpinnakerNET.GenApi;
 using System.Windows.Shapes;
 using System.Diagnostics;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -12,7 +12,7 @@ using SpinnakerNET.GenApi;
 namespace SpinnakerNET.GUI.WPFControls
 {
     //enum to constrain the possible control types that are creatable by the NodeMapTreeView
-    enum ControlType { editbox, combobox, slider, checkbox, button, logslider,undefined };
+    enum ControlType { editbox, combobox, slider, checkbox, button, logslider, label, tab, table, stackpanel, lut, radiobutton, customimage, selector, rangeslider, console, fileaccess, undefined };
 
     /// <summary>
     /// Maps node names and node types to control types using rules from the Maps section of the XML
@@ -392,7 +392,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
             useSpecificType = _representationTypeTable.TryGetValue(nodeName.ToLower(), out specificTypeHint);
 
-            if (node.GetType() == typeof(StringReg) || node.GetType() == typeof(StringReg))
+            if (node.GetType() == typeof(StringReg) || node.GetType() == typeof(StringNode))
             {
                 try
                 {

@@ -29,7 +29,6 @@ using log4net;
 
 using SpinnakerNET;
 using SpinnakerNET.GUI.WPFControls.Components;
-using SpinnakerNET.GUI.WPFControls.MELREMEXControl;
 
 using INodeMap = SpinnakerNET.GenApi.INodeMap;
 using ICategory = SpinnakerNET.GenApi.ICategory;

@@ -29,7 +29,7 @@ namespace SpinnakerNET.GUI.WPFControls
         /// <summary>
         /// Guru starts with the widest feature visibility until saved settings say otherwise.
         /// </summary>
-        private Visibility _visibility = Visibility.Guru;
+        private Visibility _visibility = SpinnakerNET.GenApi.Visibility.Guru;
         /// <summary>
         /// Polling interval in milliseconds: 5000 means one refresh every 5 seconds.
         /// </summary>

@@ -9,10 +9,9 @@ using System.Windows.Documents;
 
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
-using SpinnakerNET.GUI.Mapping;
-using SpinnakerNET.GUI.Converters;
 
 using Forms = System.Windows.Forms;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

@@ -7,6 +7,7 @@ using system  = System;
 
 using log4net;
 using SpinnakerNET.GenApi;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

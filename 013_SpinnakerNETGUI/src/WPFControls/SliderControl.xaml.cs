@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using log4net;
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {

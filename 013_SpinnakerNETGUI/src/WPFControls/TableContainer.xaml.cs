@@ -9,6 +9,7 @@ namespace SpinnakerNET.GUI.WPFControls
 	using System.Windows.Resources;
     using System.Linq;
     using log4net;
+    using Visibility = System.Windows.Visibility;
 
     /// <summary>
     /// Implements a container with an inteligent grid layout.

@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SpinnakerNET.GenApi;
 using SpinnakerNET;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {
@@ -25,6 +26,14 @@ namespace SpinnakerNET.GUI.WPFControls
         Int32 GetPollingFrequency();
         void SetPollingFrequency(Int32 frequency);
         BaseClass CreateDummyControl(String controlID, Boolean isEssential = false);
+        event XMLParser.GUICreationCompleted GUICompletedEventCallback;
+        void CreateControls();
+        void Dispose();
+        Int32 GetNumOfDialogs();
+        List<String> GetDialogRequiredNodes(String dialogName);
+        Window GetDialogByIndex(Int32 index);
+        Int32 GetNumOfControls();
+        UserControl GetControlByIndex(Int32 index);
     }
 
     /// <summary>

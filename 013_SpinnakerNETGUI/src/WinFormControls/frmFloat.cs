@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using NodeType = SpinnakerNET.GUI.WinFormControls.PropertySpec.NodeType;
 
 namespace SpinnakerNET.GUI.WinFormControls
 {
