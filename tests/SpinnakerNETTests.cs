@@ -14,6 +14,7 @@ namespace Tests
     /// SpinnakerNET over its simulated cameras. The cameras keep their settings across tests, so
     /// each test puts back what it changes.
     /// </summary>
+    [Collection("Simulated cameras")]
     public class SpinnakerNETTests
     {
         /// <summary>
