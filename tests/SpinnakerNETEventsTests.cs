@@ -16,7 +16,7 @@ namespace Tests
     /// SpinnakerNET's events, logging, statistics, polarization and video over its simulated
     /// cameras, which the other SpinnakerNET tests share: the two classes run one after the other.
     /// </summary>
-    [Collection("SpinnakerNET")]
+    [Collection("Simulated cameras")]
     public class SpinnakerNETEventsTests
     {
         private class ImageListener : ManagedImageEventHandler

@@ -14,7 +14,7 @@ namespace Tests
     /// SpinnakerNET over its simulated cameras. The cameras keep their settings across tests, so
     /// each test puts back what it changes.
     /// </summary>
-    [Collection("SpinnakerNET")]
+    [Collection("Simulated cameras")]
     public class SpinnakerNETTests
     {
         /// <summary>
