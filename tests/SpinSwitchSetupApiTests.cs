@@ -73,9 +73,10 @@ namespace Tests
                 "+-----[03] USB xHCI Compliant Host Controller",
                 "|      +-----[04] MELREMEX U3 Polarized Camera",
                 "|      +-----[05] MELREMEX U3 Mono Camera",
+                "|      +-----[06] USB3 Vision Camera (libusbK)",
                 "+-----[X] USB xHCI Compliant Host Controller",
-                "+-----[06] ASMedia USB 3.1 eXtensible Host Controller",
-                "+-----[07] USB3 Vision Camera"
+                "+-----[07] ASMedia USB 3.1 eXtensible Host Controller",
+                "+-----[08] USB3 Vision Camera"
             };
             int at = 0;
             foreach (string line in expected)
@@ -97,11 +98,11 @@ namespace Tests
 
             Assert.DoesNotContain("Error", text);
             List<DeviceElement> cameras = Devices(DeviceType.Camera);
-            Assert.Equal(5, cameras.Count);
+            Assert.Equal(6, cameras.Count);
             foreach (DeviceElement camera in cameras)
             {
                 Assert.Equal("2.7.3.0", camera.driver.Version);
-                Assert.Equal(Path.Combine(m_pc, "inf", "oem3.inf"), camera.driver.INFPath);
+                Assert.Equal(Path.Combine(m_pc, "inf", "oem4.inf"), camera.driver.INFPath);
             }
         }
 
@@ -109,7 +110,7 @@ namespace Tests
         public void InstallByInstanceIdOrNumberActsOnThatDeviceAlone()
         {
             SpinSwitchTests.RunConsole("/i", "usb", "/d", @"usb\vid_2c4a&pid_3302\18120145", "/f", Package("pgrusbcam.inf"));
-            Assert.Equal(new[] { "2.6.3.0", "2.6.3.0", "2.7.3.0", "2.6.3.0", "" },
+            Assert.Equal(new[] { "2.6.3.0", "2.6.3.0", "2.7.3.0", "2.6.3.0", "3.1.0.0", "" },
                          Devices(DeviceType.Camera).Select(de => de.driver.Version ?? ""));
 
             // [00] is the first card; a host controller's driver change asks for a reboot.
