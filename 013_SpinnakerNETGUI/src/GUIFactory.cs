@@ -676,6 +676,52 @@ namespace SpinnakerNET.GUI
         }
 
         /// <summary>
+        /// Adds a listener of the GUI library's log4net events. The first one puts this factory
+        /// on log4net's root logger as an appender, so the events reach DoAppend.
+        /// </summary>
+        public void RegisterLoggingEventHandler(ManagedLoggingEventHandler handler)
+        {
+            if (handler == null)
+            {
+                throw new SpinnakerException("Handler is null");
+            }
+            _loggingHandlers.Add(handler);
+            if (!_appenderRegistered)
+            {
+                log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(GUIFactory).Assembly), this);
+                _appenderRegistered = true;
+            }
+        }
+
+        /// <summary>
+        /// Sets the DoAppend threshold from a Spinnaker level.
+        /// </summary>
+        public void SetLoggingEventPriority(ManagedLoggingLevel level)
+        {
+            switch (level)
+            {
+                case ManagedLoggingLevel.Off: _level = log4net.Core.Level.Off; break;
+                case ManagedLoggingLevel.Fatal: _level = log4net.Core.Level.Fatal; break;
+                case ManagedLoggingLevel.Alert: _level = log4net.Core.Level.Alert; break;
+                case ManagedLoggingLevel.Critical: _level = log4net.Core.Level.Critical; break;
+                case ManagedLoggingLevel.Error: _level = log4net.Core.Level.Error; break;
+                case ManagedLoggingLevel.Warn: _level = log4net.Core.Level.Warn; break;
+                case ManagedLoggingLevel.Notice: _level = log4net.Core.Level.Notice; break;
+                case ManagedLoggingLevel.Info: _level = log4net.Core.Level.Info; break;
+                case ManagedLoggingLevel.Debug: _level = log4net.Core.Level.Debug; break;
+                default: _level = log4net.Core.Level.All; break;
+            }
+        }
+
+        /// <summary>
+        /// log4net closes the appender when its repository shuts down: the listeners go.
+        /// </summary>
+        public void Close()
+        {
+            UnregisterLoggingEventHandler();
+        }
+
+        /// <summary>
         /// A null handler throws. An unknown handler is ignored. If a handler was added twice, only
         /// one entry is removed.
         /// </summary>

@@ -91,8 +91,8 @@ namespace Spinnaker.GenTL
             Id = id;
             Handle = NativeHeap.Alloc(this);
             NodeMap = new SimulatedNodeMap(id, SimulatedSystem.Vendor, "GenTL");
-            NodeMap.Add(SimulatedSystem.Text("InterfaceID", id), "InterfaceInformation");
-            NodeMap.Add(SimulatedSystem.Text("InterfaceDisplayName", id), "InterfaceInformation");
+            NodeMap.Add(SimulatedSystem.Text("InterfaceID", id, null, NodeKind.StringReg), "InterfaceInformation");
+            NodeMap.Add(SimulatedSystem.Text("InterfaceDisplayName", id, null, NodeKind.StringReg), "InterfaceInformation");
             NodeMap.AddEnum("InterfaceType", "InterfaceInformation", typeof(InterfaceTypeEnum), "USB3Vision", "USB3Vision").Access = AccessMode.RO;
             NodeMap.Add(new SimulatedNode("DeviceUpdateList", NodeKind.Command) { Executed = () => UpdateCameras() }, "DeviceEnumeration");
             NodeMap.Add(new SimulatedNode("DeviceCount", NodeKind.Integer) { Access = AccessMode.RO, Read = () => Listed.Count }, "DeviceEnumeration");
@@ -643,26 +643,27 @@ namespace Spinnaker.GenTL
         private SimulatedNodeMap TransportLayerDevice()
         {
             SimulatedNodeMap map = new SimulatedNodeMap(Model, SimulatedSystem.Vendor, "GenTL");
-            map.Add(SimulatedSystem.Text("DeviceID", DeviceId), "DeviceInformation");
+            // Its strings are string registers, as a GenTL producer describes them.
+            map.Add(SimulatedSystem.Text("DeviceID", DeviceId, null, NodeKind.StringReg), "DeviceInformation");
             map.Add(new SimulatedNode("DeviceSerialNumber", NodeKind.StringReg) { Text = SerialNumber, Length = 16, Access = AccessMode.RO }, "DeviceInformation");
-            map.Add(SimulatedSystem.Text("DeviceVendorName", SimulatedSystem.Vendor), "DeviceInformation");
-            map.Add(SimulatedSystem.Text("DeviceModelName", Model), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceVendorName", SimulatedSystem.Vendor, null, NodeKind.StringReg), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceModelName", Model, null, NodeKind.StringReg), "DeviceInformation");
             map.AddEnum("DeviceType", "DeviceInformation", typeof(DeviceTypeEnum), "USB3Vision", "USB3Vision").Access = AccessMode.RO;
-            map.Add(SimulatedSystem.Text("DeviceDisplayName", SimulatedSystem.Vendor + " " + Model + " (" + SerialNumber + ")"), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceDisplayName", SimulatedSystem.Vendor + " " + Model + " (" + SerialNumber + ")", null, NodeKind.StringReg), "DeviceInformation");
             SimulatedNode access = map.AddEnum("DeviceAccessStatus", "DeviceInformation", typeof(DeviceAccessStatusEnum), "ReadWrite", "ReadWrite", "OpenReadWrite");
             access.Access = AccessMode.RO;
             access.Read = () => access.Entry(Initialized ? "OpenReadWrite" : "ReadWrite").Value;
-            map.Add(SimulatedSystem.Text("DeviceVersion", "1.0"), "DeviceInformation");
-            map.Add(SimulatedSystem.Text("DeviceUserID", null, () => NodeMap["DeviceUserID"].Text), "DeviceInformation");
-            map.Add(SimulatedSystem.Text("DeviceDriverVersion", string.Join(".", SimulatedSystem.Version)), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceVersion", "1.0", null, NodeKind.StringReg), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceUserID", null, () => NodeMap["DeviceUserID"].Text, NodeKind.StringReg), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceDriverVersion", string.Join(".", SimulatedSystem.Version), null, NodeKind.StringReg), "DeviceInformation");
             map.Add(new SimulatedNode("DeviceIsUpdater", NodeKind.Boolean) { Access = AccessMode.RO }, "DeviceInformation");
             map.Add(new SimulatedNode("DeviceLinkSpeed", NodeKind.Integer) { Value = 500000000, Max = 500000000, Unit = "Bps", Access = AccessMode.RO }, "DeviceInformation");
             map.AddEnum("DeviceCurrentSpeed", "DeviceInformation", typeof(DeviceCurrentSpeedEnum), "SuperSpeed", "SuperSpeed").Access = AccessMode.RO;
             map.Add(new SimulatedNode("DeviceU3VProtocol", NodeKind.Boolean) { Value = 1, Access = AccessMode.RO }, "DeviceInformation");
             map.AddEnum("DeviceEndianessMechanism", "DeviceInformation", typeof(DeviceEndianessMechanismEnum), "Standard", "Standard").Access = AccessMode.RO;
-            map.Add(SimulatedSystem.Text("DeviceInstanceId", Interface.Id + "\\" + SerialNumber), "DeviceInformation");
-            map.Add(SimulatedSystem.Text("DeviceLocation", Interface.Id + ", port " + Interface.Cameras.Count), "DeviceInformation");
-            map.Add(SimulatedSystem.Text("DevicePortId", Interface.Cameras.Count.ToString()), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceInstanceId", Interface.Id + "\\" + SerialNumber, null, NodeKind.StringReg), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DeviceLocation", Interface.Id + ", port " + Interface.Cameras.Count, null, NodeKind.StringReg), "DeviceInformation");
+            map.Add(SimulatedSystem.Text("DevicePortId", Interface.Cameras.Count.ToString(), null, NodeKind.StringReg), "DeviceInformation");
             return map;
         }
 

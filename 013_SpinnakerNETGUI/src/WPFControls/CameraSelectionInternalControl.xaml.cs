@@ -21,8 +21,8 @@ using System.Xml.Linq;
 using log4net;
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
-using SpinnakerNET.GenICam;
 using SpinnakerNET.GUI.Tools;
+using Visibility = System.Windows.Visibility;
 
 #endregion
 

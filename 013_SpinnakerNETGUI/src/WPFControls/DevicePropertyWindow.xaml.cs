@@ -32,7 +32,7 @@ namespace SpinnakerNET.GUI.WPFControls
         /// <summary>
         /// Constructor for device property pop-up window 
         /// </summary>
-        public DevicePropertyWindow(INodeMap map, bool isCamera)
+        public DevicePropertyWindow(INodeMap map, bool isCamera = false)
         {
             _map = map;
             _isCamera = isCamera;

@@ -27,7 +27,7 @@ namespace SpinnakerNET.GUI.WPFControls
             if (OnNewLogReceived != null)
             {
                 LogEntry entry = new LogEntry(loggingEvent.Level,
-                loggingEvent.Timestamp,
+                (DateTime)loggingEvent.Timestamp,
                 loggingEvent.Logger, loggingEvent.TheadName,
                 loggingEvent.Message, loggingEvent.ExceptionObject == null ? "" : loggingEvent.ExceptionObject.Message);
                 LogEventArgs arg = new LogEventArgs();

@@ -379,7 +379,7 @@ namespace SpinnakerNET.GUI.WPFControls
         /// on a node that was not found, also ends in the outer catch, which drops the camera
         /// reference.
         /// </summary>
-        public void Connect(IManagedCamera camera, bool isBad)
+        public void Connect(IManagedCamera camera, bool isBad = false)
         {
             if (isBad)
             {

@@ -6,6 +6,19 @@ using System.Runtime.ExceptionServices;
 namespace SpinnakerNET.GUI.WPFControls
 {
     /// <summary>
+    /// The native updater's message callback: a line of its log. It returns 1 to go on.
+    /// </summary>
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    internal delegate int UpdatorMessageEventHandler(string message);
+
+    /// <summary>
+    /// The native updater's progress callback: the step, the address written, and the percent
+    /// done of the whole update and of the step. It returns 1 to go on.
+    /// </summary>
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    internal delegate int UpdatorProgressEventHandler(string action, uint address, int globalPercent, int currentPercent);
+
+    /// <summary>
     /// P/Invoke wrapper for the native updater. It holds the delegates handed to native code and
     /// turns the native callbacks into .NET events.
     /// </summary>
