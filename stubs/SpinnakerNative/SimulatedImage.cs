@@ -26,7 +26,11 @@ namespace Spinnaker
         internal int Height;
         internal int OffsetX;
         internal int OffsetY;
-        internal PixelFormatEnums PixelFormat;
+
+        /// <summary>
+        /// An image that was never given pixels has no format.
+        /// </summary>
+        internal PixelFormatEnums PixelFormat = PixelFormatEnums.UNKNOWN_PIXELFORMAT;
         internal IntPtr Data;
         internal int BufferSize;
         internal ulong ID;
