@@ -20,6 +20,7 @@ using SpinnakerNET;
 using SpinnakerNET.GenApi;
 using SpinnakerNET.GUI.WinFormControls;
 using WinForms = System.Windows.Forms;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinnakerNET.GUI.WPFControls
 {
@@ -615,6 +616,40 @@ namespace SpinnakerNET.GUI.WPFControls
             }
         }
 
+        internal bool IsColorPolar
+        {
+            get { return _polarHandle.IsColorPolar; }
+        }
+
+        internal PolarizationMethod GetPolarAlgorithm()
+        {
+            return _polarHandle.PolarizationMethod;
+        }
+
+        internal PolarizationSupport GetPolarSupport()
+        {
+            return _polarHandle.PolarizationSupport;
+        }
+
+        /// <summary>
+        /// Wakes the presentation worker waiting for a frame.
+        /// </summary>
+        internal void SetImageReadyEvent()
+        {
+            _rawImageReadyEvent.Set();
+        }
+
+        /// <summary>
+        /// Shows the text as the drawing window's error message (empty clears it).
+        /// </summary>
+        internal void SetErrorTextMessage(string messageText)
+        {
+            if (OnUpdateErrorText != null)
+            {
+                OnUpdateErrorText(messageText);
+            }
+        }
+
         //Draw Crosshair
         public bool CrosshairDraw
         {
@@ -829,7 +864,7 @@ namespace SpinnakerNET.GUI.WPFControls
         private bool _limitConvertedFPS;
         private float _desiredConvertedFPS;
         private float _desiredFPSInterval;
-        private FPSControl _fpsControl;
+        private DisplayedFPSControl _fpsControl;
         private CrosshairControl _crosshairControl;
         private InferenceTextControl _inferenceTextLabel;
         private InferenceControl _inferenceControl;
@@ -2628,7 +2663,7 @@ namespace SpinnakerNET.GUI.WPFControls
             } catch (Exception ex) { log.Warn($"{_serialNumber}Problem updating image information.", ex); }
         } // UpdateStreamInformation()
 
-        private void UpdateBasicInfo()
+        private unsafe void UpdateBasicInfo()
         {
             string pixelPosition = string.Empty;
             string pixelValue = "";
@@ -4116,7 +4151,7 @@ namespace SpinnakerNET.GUI.WPFControls
             if (_fpsControl.NewChangesMade)
             {
                 LimitConvertedDisplayedFPS = _fpsControl.EnableFPSControl;
-                _desiredConvertedFPS = _fpsControl.ConvertedFPS;
+                _desiredConvertedFPS = _fpsControl.DisplayedFPS;
 
                 // For example, 25 fps gives a 40 ms interval.
                 _desiredFPSInterval = 1000.0f / _desiredConvertedFPS; //send this as a property, informer takes it up
@@ -4131,9 +4166,9 @@ namespace SpinnakerNET.GUI.WPFControls
 
         private void InitializeFPSControlWindow()
         {
-            _fpsControl = new FPSControl();
+            _fpsControl = new DisplayedFPSControl();
             _fpsControl.Closing += fpsControl_Closing;
-            _fpsControl.ConvertedFPS = (float)_processedFrameRate.GetFrameRate();
+            _fpsControl.DisplayedFPS = (float)_processedFrameRate.GetFrameRate();
             _fpsControl.EnableFPSControl = false;
 
         } // InitializeFPSControlWindow()

@@ -18,6 +18,7 @@ namespace SpinnakerNET.GUI.WPFControls
     using SpinnakerNET.GenApi;
     using SpinnakerNET.GUI;
     using SpinnakerNET.GUI.Properties;
+    using Visibility = System.Windows.Visibility;
 
     using MessageBox = System.Windows.MessageBox;
 
@@ -628,7 +629,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         return false;
                     }
-                    XElement uiXML = XElement.Parse(Resources.StatusBarXml);
+                    XElement uiXML = XElement.Parse(Properties.Resources.StatusBarXml);
                     log.Debug($"{this.FormattedSerialNumber}Viewer Parser Starting");
                     this._viewerParser = new ViewerParser(camera, this._nodeMap, null, null, uiXML);
                     this._viewerParser.UICreationCompletedEventCallback += this.parser_UICreationCompletedEventCallback;
