@@ -75,7 +75,7 @@ namespace OpenTK
             set
             {
                 _vSync = value;
-                if (IsHandleCreated)
+                if (glXGetCurrentContext() == _context)
                 {
                     ApplySwapInterval();
                 }
