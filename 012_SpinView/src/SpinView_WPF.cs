@@ -24,6 +24,7 @@ using SpinnakerNET.GenApi;
 using SpinnakerNET.GUI.WPFControls;
 using SpinnakerNET.GUI;
 using SpinView.Properties;
+using Visibility = System.Windows.Visibility;
 
 namespace SpinView
 {
@@ -105,6 +106,62 @@ namespace SpinView
         ActiproSoftware.Windows.Controls.Docking.Serialization.DockSiteLayoutSerializer layoutSerializer;
         private static ActiproSoftware.Windows.Controls.Docking.Serialization.DockSiteSerializationBehavior serializationBehavior
             = ActiproSoftware.Windows.Controls.Docking.Serialization.DockSiteSerializationBehavior.ToolWindowsOnly;
+
+        /// <summary>
+        /// Creates the window with its saved layout, the system instance with its removal events,
+        /// and the workers that build the camera selection, the help menu and the panes of each
+        /// selected device.
+        /// </summary>
+        public SpinView_WPF()
+        {
+            windowCreation = DateTime.UtcNow;
+
+            // The dock site raises its window events while the XAML and the layout load, and
+            // their handlers look windows up here.
+            _guiFactoryDictionary = new Dictionary<string, GUIFactory>();
+            _propertyGridDictionaryForCameraFeatures = new Dictionary<string, PropertyGridControl>();
+            _imageDrawingDictionary = new Dictionary<string, ImageDrawingControl>();
+            _documentWindowDictionary = new Dictionary<DockingWindow, IManagedCamera>();
+            _dynamicDialogList = new Dictionary<string, List<UserControl>>();
+            _interfacePropertyGridList = new Dictionary<IManagedInterface, PropertyGridControl>();
+            _cameraDeviceInformationDictionary = new Dictionary<IManagedCamera, DeviceInformation>();
+            _interfaceDeviceInformationDictionary = new Dictionary<IManagedInterface, DeviceInformation>();
+            _systemPropertyGridList = new Dictionary<IManagedSystem, PropertyGridControl>();
+            _systemInformationDictionary = new Dictionary<IManagedSystem, DeviceInformation>();
+            _nodeMaps = new Dictionary<IManagedCamera, INodeMap>();
+            _dynamicToolwindows = new List<ToolWindow>();
+            _errorStringBuilder = new StringBuilder();
+            _spinViewEvents = new List<ManagedLoggingEventData>();
+            showFeedbackPrompt = true;
+
+            // The window is a log4net appender: it keeps the events logged before its log viewer
+            // exists, and Window_Loaded hands them on.
+            log4net.Config.BasicConfigurator.Configure(this);
+
+            InitializeComponent();
+
+            _camInitializationWorker = new BackgroundWorker();
+            _camInitializationWorker.WorkerReportsProgress = true;
+            _camInitializationWorker.DoWork += CamInitializationWorker_DoWork;
+            _camInitializationWorker.ProgressChanged += CamInitializationWorker_ProgressChanged;
+            _camInitializationWorker.RunWorkerCompleted += CamInitializationWorker_RunWorkerCompleted;
+
+            _camSelInitializationWorker = new BackgroundWorker();
+            _camSelInitializationWorker.WorkerReportsProgress = true;
+            _camSelInitializationWorker.DoWork += CamSelInitializationWorker_DoWork;
+            _camSelInitializationWorker.ProgressChanged += CamSelInitializationWorker_ProgressChanged;
+            _camSelInitializationWorker.RunWorkerCompleted += CamSelInitializationWorker_RunWorkerCompleted;
+
+            _helpMenuBuilder = new BackgroundWorker();
+            _helpMenuBuilder.WorkerReportsProgress = true;
+            _helpMenuBuilder.DoWork += helpMenuBuilder_DoWork;
+            _helpMenuBuilder.ProgressChanged += helpMenuBuilder_ProgressChanged;
+
+            layoutSerializer = new ActiproSoftware.Windows.Controls.Docking.Serialization.DockSiteLayoutSerializer { SerializationBehavior = serializationBehavior };
+
+            RegisterEvents();
+            LoadLayout(GetLayoutPath());
+        }
 
         /// <summary>
         /// Returns true only when every name is found and available in at least one of the device,
@@ -1167,7 +1224,7 @@ namespace SpinView
                                          // 1000000000 bits per second after the multiplication
                                          // below.
                                          int maxThroughputInBytes = (maxCameraThroughput.Value < 500000000) ? 125000000 : 1250000000;
-                                         int cameraMaxThroughputInBps = maxThroughputInBytes * 8;
+                                         long cameraMaxThroughputInBps = maxThroughputInBytes * 8L;
                                          // A link speed of -1 means the link speed could not be
                                          // read, so no warning is shown in that case.
                                          if (interfaceLinkSpeed != -1 && interfaceLinkSpeed < cameraMaxThroughputInBps)
@@ -1759,6 +1816,10 @@ namespace SpinView
                 this._documentWindowDictionary.Add(newWin, cam);
                 newWin.Activate();
 
+                // Each camera opened counts toward the feedback survey prompt
+                Settings.Default.numOpenedSinceLastSurvey++;
+                Settings.Default.Save();
+
                 // Select device window
                 if (!_streamOnlyMode)
                 {
@@ -1993,6 +2054,46 @@ namespace SpinView
         }
 
         /// <summary>
+        /// Starts the window's work once it is shown: the persistent settings with the saved
+        /// rendering choice, the log viewer with the events logged so far, and the workers that
+        /// build the camera selection and the help menu.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            _settings = PersistentSettings.Instance;
+            _settings.LoadPersistentSettings();
+            if (_settings.GeneralPersistentSettings.EnableGPURendering)
+            {
+                m_dp_contextmenu_Hardware_Click(this, e);
+            }
+            else
+            {
+                m_dp_contextmenu_Software_Click(this, e);
+            }
+
+            // From here on the log viewer's own appender brings it the events.
+            ((log4net.Repository.Hierarchy.Hierarchy)LogManager.GetRepository()).Root.RemoveAppender(this);
+            _logView = new LogViewer();
+            _logView.ApplySettings(_settings);
+            this.logViewWindow.Content = _logView;
+            foreach (ManagedLoggingEventData spinEvent in _spinViewEvents.ToList())
+            {
+                _logView.AppendLog(spinEvent);
+            }
+
+            _camSelInitializationWorker.RunWorkerAsync();
+            _helpMenuBuilder.RunWorkerAsync();
+
+            spanWindowLoad = DateTime.UtcNow - windowCreation;
+            if (k_bEnableTimePerformanceLogging)
+            {
+                log.Debug($"Window load took: {spanWindowLoad.TotalMilliseconds} ms");
+            }
+        }
+
+        /// <summary>
         /// Registers event hooks from the interface and system classes
         /// </summary>
         private void RegisterEvents()
@@ -2172,6 +2273,8 @@ namespace SpinView
             // the dialog title: an existing window is reused, or a new one is created. Tool
             // windows not used by this camera are then closed and removed. A null or unknown
             // camera has no dialogs, which closes them all.
+            // Tab changes made here are not the user's picks (toolWindowContainer_SelectionChanged).
+            _skiptoolWindowContainerEvent = true;
             DynamicDialogMenu.Items.Clear();
             List<UserControl> dialogControls = new List<UserControl>();
             ToolWindow foundWindow = null;
@@ -2390,6 +2493,7 @@ namespace SpinView
                     _dynamicToolwindows.Remove(window);
                 }
             }
+            _skiptoolWindowContainerEvent = false;
         }
 
         /// <summary>
