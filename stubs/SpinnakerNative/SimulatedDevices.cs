@@ -664,6 +664,17 @@ namespace Spinnaker.GenTL
             map.Add(SimulatedSystem.Text("DeviceInstanceId", Interface.Id + "\\" + SerialNumber, null, NodeKind.StringReg), "DeviceInformation");
             map.Add(SimulatedSystem.Text("DeviceLocation", Interface.Id + ", port " + Interface.Cameras.Count, null, NodeKind.StringReg), "DeviceInformation");
             map.Add(SimulatedSystem.Text("DevicePortId", Interface.Cameras.Count.ToString(), null, NodeKind.StringReg), "DeviceInformation");
+            // The GigE Vision force-IP values, which GevDeviceForceIP gives the camera as its
+            // current IP configuration.
+            SimulatedNode forceAddress = map.Add(new SimulatedNode("GevDeviceForceIPAddress", NodeKind.Integer) { Max = uint.MaxValue }, "DeviceControl");
+            SimulatedNode forceMask = map.Add(new SimulatedNode("GevDeviceForceSubnetMask", NodeKind.Integer) { Max = uint.MaxValue }, "DeviceControl");
+            SimulatedNode forceGateway = map.Add(new SimulatedNode("GevDeviceForceGateway", NodeKind.Integer) { Max = uint.MaxValue }, "DeviceControl");
+            map.Add(new SimulatedNode("GevDeviceForceIP", NodeKind.Command) { Executed = () =>
+            {
+                NodeMap["GevCurrentIPAddress"].Value = forceAddress.Value;
+                NodeMap["GevCurrentSubnetMask"].Value = forceMask.Value;
+                NodeMap["GevCurrentDefaultGateway"].Value = forceGateway.Value;
+            } }, "DeviceControl");
             return map;
         }
 
@@ -730,6 +741,19 @@ namespace Spinnaker.GenTL
             eventSelector.Selected.Add(map.AddEnum("EventNotification", "EventControl", typeof(EventNotificationEnums), "Off", "Off", "On"));
             map.Add(new SimulatedNode("InferenceEnable", NodeKind.Boolean), "InferenceControl");
             map.AddEnum("InferenceNetworkTypeSelector", "InferenceControl", null, "Detection", "Classification", "Detection");
+            // The GigE Vision IP configuration: the methods the camera may take its address by,
+            // the address it has, and the persistent one.
+            map.Add(new SimulatedNode("GevCurrentIPConfigurationLLA", NodeKind.Boolean) { Value = 1 }, "TransportLayerControl");
+            map.Add(new SimulatedNode("GevCurrentIPConfigurationDHCP", NodeKind.Boolean) { Value = 1 }, "TransportLayerControl");
+            map.Add(new SimulatedNode("GevCurrentIPConfigurationPersistentIP", NodeKind.Boolean), "TransportLayerControl");
+            foreach (string name in new[] { "GevCurrentIPAddress", "GevCurrentSubnetMask", "GevCurrentDefaultGateway" })
+            {
+                map.Add(new SimulatedNode(name, NodeKind.Integer) { Max = uint.MaxValue, Access = AccessMode.RO }, "TransportLayerControl");
+            }
+            foreach (string name in new[] { "GevPersistentIPAddress", "GevPersistentSubnetMask", "GevPersistentDefaultGateway" })
+            {
+                map.Add(new SimulatedNode(name, NodeKind.Integer) { Max = uint.MaxValue }, "TransportLayerControl");
+            }
             return map;
         }
     }
