@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
+using System.Runtime.CompilerServices;
 using SpinnakerNET.GenApi;
 
 namespace SpinnakerNET.GUI.WinFormControls
@@ -169,10 +170,16 @@ namespace SpinnakerNET.GUI.WinFormControls
 
         private bool IsShown(PropertySpec spec)
         {
-            if (_owner == null)
-            {
-                return true;
-            }
+            return _owner == null || IsShownByOwner(spec);
+        }
+
+        /// <summary>
+        /// Kept apart from IsShown, so that a bag without an owner never loads PropertyGridControl,
+        /// whose node information window is WPF (which Mono cannot load).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IsShownByOwner(PropertySpec spec)
+        {
             string keywords = _owner.KeyWords;
             return spec.Visibility <= _owner.NodeVisibility
                 && (keywords.Length == 0 || spec.Name.ToLower().Contains(keywords));

@@ -33,6 +33,9 @@ namespace SpinnakerNET.GUI.WinFormControls
                 using (frmCommand form = new frmCommand())
                 {
                     form._wfes = service;
+                    // A form stays hidden where it is placed until it is shown, and Mono's
+                    // drop-down does not show it.
+                    form.Visible = true;
                     service.DropDownControl(form);
                     // A new string differs from the shown one, so the grid hands it on and the
                     // command runs.
@@ -57,6 +60,9 @@ namespace SpinnakerNET.GUI.WinFormControls
                     form.Increment = node.Increment;
                     SetRange(form, node.Min, node.Max, node.Value);
                 }
+                // Shown once its values are set: showing runs its Load, which puts BarValue in the
+                // text box.
+                form.Visible = true;
                 service.DropDownControl(form);
                 if (form.Cancelled)
                 {
