@@ -26,7 +26,7 @@ namespace Tests
         /// Stands for the UI thread's message loop: the histogram's worker posts its steps here,
         /// and the test runs them on its own thread.
         /// </summary>
-        private sealed class PumpedContext : SynchronizationContext
+        internal sealed class PumpedContext : SynchronizationContext
         {
             private readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
 
