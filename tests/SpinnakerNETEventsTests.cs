@@ -296,6 +296,7 @@ namespace Tests
                 Assert.Throws<SpinnakerException>(() => camera.GetNextImage(0));
                 Assert.Single(listener.Events);
                 Assert.Equal(ManagedLoggingLevel.LOG_LEVEL_ERROR, listener.Events[0].Level);
+                Assert.Equal("SpinnakerCallback", listener.Events[0].Logger);
 
                 system.SetLoggingEventPriorityLevel(ManagedLoggingLevel.LOG_LEVEL_INFO);
                 camera.DeInit();

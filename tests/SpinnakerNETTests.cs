@@ -101,6 +101,31 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryObjectOfACameraSeesItsOneNodeMapFromInitToDeInit()
+        {
+            ManagedSystem system = new ManagedSystem();
+            IManagedCamera first = system.GetCameras().GetBySerial("20000001");
+            first.Init();
+            IManagedCamera second = system.GetCameras().GetBySerial("20000001");
+            IInteger width = first.GetNodeMap().GetNode<IInteger>("Width");
+            long sensorWidth = width.Value;
+            try
+            {
+                second.GetNodeMap().GetNode<IInteger>("Width").Value = sensorWidth - 2;
+                Assert.Equal(sensorWidth - 2, width.Value);
+            }
+            finally
+            {
+                width.Value = sensorWidth;
+                second.DeInit();
+            }
+            Assert.Throws<SpinnakerException>(() => first.GetNodeMap());
+            Assert.Throws<SpinnakerException>(() => second.GetNodeMap());
+            Assert.Throws<InvalidOperationException>(() => width.Value = sensorWidth - 2);
+            system.Dispose();
+        }
+
+        [Fact]
         public void EnumEntrySelectedByNameReadsBackAndLockedNodesRefuseWrites()
         {
             WithCamera((camera, nodeMap) =>

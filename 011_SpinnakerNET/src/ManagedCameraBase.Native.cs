@@ -30,32 +30,36 @@ namespace SpinnakerNET
         public unsafe INodeMap InitBase()
         {
             Native.Init();
-            if (m_pNodeMap == null)
+            if (Native.DeviceNodeMap == null)
             {
-                m_pNodeMap = new NodeMap((Spinnaker.GenApi.INodeMap*)Native.NodeMap.Handle);
+                Native.DeviceNodeMap = new NodeMap((Spinnaker.GenApi.INodeMap*)Native.NodeMap.Handle);
             }
-            return m_pNodeMap;
+            return GetNodeMap();
         }
 
         /// <summary>
-        /// Ends any acquisition and disposes the device node map with its nodes.
+        /// Ends any acquisition and disposes the device node map with its nodes, for every object
+        /// of this camera.
         /// </summary>
         public void DeInitBase()
         {
             Native.DeInit();
-            if (m_pNodeMap != null)
+            if (Native.DeviceNodeMap != null)
             {
-                m_pNodeMap.Dispose();
-                m_pNodeMap = null;
+                Native.DeviceNodeMap.Dispose();
+                Native.DeviceNodeMap = null;
             }
+            m_pNodeMap = null;
         }
 
         /// <summary>
-        /// Returns the device node map.
+        /// Returns the device node map, the one every object of this camera sees from Init to
+        /// DeInit.
         /// </summary>
         ///<exception cref="SpinnakerException">Thrown before InitBase</exception>
         public INodeMap GetNodeMap()
         {
+            m_pNodeMap = Native.DeviceNodeMap;
             if (null != m_pNodeMap)
             {
                 return m_pNodeMap;

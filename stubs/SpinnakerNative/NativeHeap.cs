@@ -109,7 +109,7 @@ namespace Spinnaker
             LoggingEventData data = new LoggingEventData
             {
                 Message = message,
-                Logger = "Spinnaker",
+                Logger = "SpinnakerCallback",
                 Level = level,
                 Timestamp = DateTime.Now,
                 ThreadName = Thread.CurrentThread.Name ?? Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture),

@@ -303,6 +303,11 @@ namespace Spinnaker.GenTL
         internal readonly SimulatedNodeMap NodeMap;
         internal readonly List<SimulatedEventHandler> EventHandlers = new List<SimulatedEventHandler>();
         internal bool Initialized;
+        /// <summary>
+        /// The managed device node map while the camera is initialized, shared by every managed
+        /// object of this camera.
+        /// </summary>
+        internal SpinnakerNET.GenApi.NodeMap DeviceNodeMap;
         internal bool Streaming;
         internal BufferOwnership Ownership;
         internal IntPtr[] UserBuffers;
