@@ -398,12 +398,12 @@ namespace Spinnaker.GenTL
                     {
                         throw NativeError.Of(Error.SPINNAKER_ERR_NOT_INITIALIZED, "Camera " + SerialNumber + " is not streaming");
                     }
-                    long remaining = timeout > int.MaxValue ? Timeout.Infinite : (long)timeout - waited.ElapsedMilliseconds;
-                    if (remaining != Timeout.Infinite && remaining <= 0)
+                    long remaining = (long)timeout - waited.ElapsedMilliseconds;
+                    if (timeout <= int.MaxValue && remaining <= 0)
                     {
                         throw NativeError.Of(Error.SPINNAKER_ERR_TIMEOUT, "No image arrived from camera " + SerialNumber + " within " + timeout + " ms");
                     }
-                    Monitor.Wait(sync, (int)remaining);
+                    Monitor.Wait(sync, timeout > int.MaxValue ? Timeout.Infinite : (int)remaining);
                 }
                 SimulatedImage image = output.First.Value;
                 output.RemoveFirst();
