@@ -82,15 +82,19 @@ namespace SpinnakerNET
     }
 
     /// <summary>
-    /// Heatmaps: grey levels coloured from black through blue, cyan, green, yellow and red to
-    /// white, as BGRa8.
+    /// Heatmaps: grey levels coloured along black, blue, cyan, green, yellow, red and white, as
+    /// BGRa8.
     /// </summary>
     public static class ManagedImageUtilityHeatmap
     {
-        public static IManagedImage CreateHeatmap(IManagedImage srcImage)
+        /// <summary>
+        /// The levels from lowerPercent to upperPercent of the pixel range run from lowerColor to
+        /// upperColor; levels below and above take those colours.
+        /// </summary>
+        public static IManagedImage CreateHeatmap(IManagedImage srcImage, HeatmapColor lowerColor, HeatmapColor upperColor, uint lowerPercent, uint upperPercent)
         {
             ManagedImage heatmap = new ManagedImage();
-            ImageUtility.Heatmap(((ManagedImage)srcImage).Native, heatmap.Native);
+            ImageUtility.Heatmap(((ManagedImage)srcImage).Native, heatmap.Native, lowerColor, upperColor, lowerPercent, upperPercent);
             return heatmap;
         }
     }

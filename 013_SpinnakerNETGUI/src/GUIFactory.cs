@@ -676,8 +676,9 @@ namespace SpinnakerNET.GUI
         }
 
         /// <summary>
-        /// Adds a listener of the GUI library's log4net events. The first one puts this factory
-        /// on log4net's root logger as an appender, so the events reach DoAppend.
+        /// Adds a listener of the GUI library's log4net events; one already added is not added
+        /// again. The first one puts this factory on log4net's root logger as an appender, so the
+        /// events reach DoAppend.
         /// </summary>
         public void RegisterLoggingEventHandler(ManagedLoggingEventHandler handler)
         {
@@ -685,7 +686,10 @@ namespace SpinnakerNET.GUI
             {
                 throw new SpinnakerException("Handler is null");
             }
-            _loggingHandlers.Add(handler);
+            if (!_loggingHandlers.Contains(handler))
+            {
+                _loggingHandlers.Add(handler);
+            }
             if (!_appenderRegistered)
             {
                 log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(GUIFactory).Assembly), this);
@@ -722,8 +726,7 @@ namespace SpinnakerNET.GUI
         }
 
         /// <summary>
-        /// A null handler throws. An unknown handler is ignored. If a handler was added twice, only
-        /// one entry is removed.
+        /// A null handler throws. An unknown handler is ignored.
         /// </summary>
         public void UnregisterLoggingEventHandler(ManagedLoggingEventHandler handler)
         {

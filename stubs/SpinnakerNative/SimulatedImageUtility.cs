@@ -72,7 +72,7 @@ namespace Spinnaker
             Polarize(source, grey, value, full);
             if (heatmap)
             {
-                Heatmap(grey, target);
+                Heatmap(grey, target, HeatmapColor.HEATMAP_BLACK, HeatmapColor.HEATMAP_WHITE, 0, 100);
             }
             else
             {
@@ -202,9 +202,11 @@ namespace Spinnaker
         }
 
         /// <summary>
-        /// The image's grey levels coloured along Gradient, as BGRa8.
+        /// The image's grey levels coloured along Gradient, as BGRa8: the levels from lowerPercent
+        /// to upperPercent of the range run from lowerColor to upperColor, those outside take the
+        /// nearer of the two.
         /// </summary>
-        internal static void Heatmap(SimulatedImage source, SimulatedImage target)
+        internal static void Heatmap(SimulatedImage source, SimulatedImage target, HeatmapColor lowerColor, HeatmapColor upperColor, uint lowerPercent, uint upperPercent)
         {
             source.RequireData(Error.SPINNAKER_ERR_IM_CONVERT);
             target.Reset(source.Width, source.Height, source.OffsetX, source.OffsetY, PixelFormatEnums.BGRa8, IntPtr.Zero);
@@ -215,7 +217,8 @@ namespace Spinnaker
                 {
                     int r, g, b;
                     source.Sample(x, y, false, out r, out g, out b);
-                    double position = SimulatedImage.Luma(r, g, b) / 65535.0 * (Gradient.Length - 1);
+                    double part = (SimulatedImage.Luma(r, g, b) / 655.35 - lowerPercent) / Math.Max(1, (double)upperPercent - lowerPercent);
+                    double position = (int)lowerColor - 1 + Math.Max(0, Math.Min(1, part)) * (upperColor - lowerColor);
                     int low = Math.Min((int)position, Gradient.Length - 2);
                     double share = position - low;
                     for (int c = 2; c >= 0; c--)

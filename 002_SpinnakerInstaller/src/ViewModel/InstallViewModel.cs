@@ -191,7 +191,7 @@ namespace SpinnakerInstaller.ViewModel
             {
                 return this.progress;
             }
-            private set
+            set
             {
                 this.progress = value;
                 this.NotifyPropertyChanged("Progress");

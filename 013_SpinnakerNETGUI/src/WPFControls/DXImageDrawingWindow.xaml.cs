@@ -1167,7 +1167,7 @@ namespace SpinnakerNET.GUI.WPFControls
             if (_enableHeatmap)
             {
                 IManagedImage intermediateImage = srcImage.Convert(PixelFormatEnums.Mono8);
-                IManagedImage heatmapImage = ManagedImageUtilityHeatmap.CreateHeatmap(intermediateImage);
+                IManagedImage heatmapImage = ManagedImageUtilityHeatmap.CreateHeatmap(intermediateImage, (HeatmapColor)_heatMapLowerColor, (HeatmapColor)_heatMapUpperColor, _heatMapLowerROI, _heatMapUpperROI);
                 heatmapImage.Convert(nextConvertImage, PixelFormatEnums.BGRa8);
                 // Both intermediates are disposed only on success. An exception in the conversion
                 // propagates to the convert worker, which shows the error text.

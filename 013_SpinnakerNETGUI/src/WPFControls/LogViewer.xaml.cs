@@ -424,14 +424,15 @@ namespace SpinnakerNET.GUI.WPFControls
         private void on_timer_Tick(object sender, EventArgs e)
         {
             // The worker is created lazily on the first tick and reused; the IsBusy check keeps
-            // two batches from running at once, and an empty buffer skips the run entirely.
+            // two batches from running at once, and an empty buffer skips the run entirely. While
+            // paused, new entries wait in the buffer until the viewer is resumed.
             if (_updateWorker == null)
             {
                 _updateWorker = new BackgroundWorker();
                 _updateWorker.DoWork += UpdateWorker_DoWork;
             }
 
-            if (_updateWorker.IsBusy || _tempEntries.Count == 0)
+            if (_paused || _updateWorker.IsBusy || _tempEntries.Count == 0)
                 return;
 
             _updateWorker.RunWorkerAsync();

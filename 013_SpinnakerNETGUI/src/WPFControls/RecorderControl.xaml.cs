@@ -605,8 +605,8 @@ namespace SpinnakerNET.GUI.WPFControls
 
             worker.ReportProgress(0, "Starting Recording Loop...");
 
-            // pImage is reused by the copy branches. A frame taken from the queue replaces it, and
-            // that frame is later disposed.
+            // The copy branches copy into lastImage through pImage, which a skipped frame sets to
+            // null. A frame taken from the queue replaces it, and that frame is later disposed.
             ManagedImage lastImage = new ManagedImage();
             ManagedImage pImage = new ManagedImage();
 
@@ -724,6 +724,7 @@ namespace SpinnakerNET.GUI.WPFControls
                         }
                         else
                         {
+                            pImage = lastImage;
                             // This uses the same count-up skip as AppendImage. An interval of N
                             // keeps one frame in every N + 1 wake-ups.
                             if (helper.CaptureFramesByFrameInterval == true)
@@ -935,6 +936,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     }
                     else
                     {
+                        pImage = lastImage;
                         if (helper.CaptureFramesByFrameInterval == true)
                         {
                             if (skippedImages < helper.FramesToSkip)

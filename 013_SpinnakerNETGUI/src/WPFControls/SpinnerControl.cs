@@ -10,7 +10,8 @@ namespace SpinnakerNET.GUI.WPFControls
     /// <summary>
     /// Up and down arrows that step a value by Change between Minimum and Maximum. The arrows are
     /// the rectangles UpRect and DownRect, which the hosting controls also look for in their own
-    /// mouse handlers.
+    /// mouse handlers. An arrow steps on the press, so a host's preview handler that marks the
+    /// press handled takes the arrow's step over.
     /// </summary>
     public class SpinnerControl : UserControl
     {
@@ -77,7 +78,7 @@ namespace SpinnakerNET.GUI.WPFControls
         private void AddArrow(Grid grid, string name, string arrow, int row, Action step)
         {
             Rectangle rect = new Rectangle { Name = name, Width = 14, Height = 9, Fill = Brushes.Transparent, Stroke = Brushes.Gray };
-            rect.MouseLeftButtonUp += (sender, e) => step();
+            rect.MouseLeftButtonDown += (sender, e) => step();
             Path path = new Path
             {
                 Data = Geometry.Parse(arrow),

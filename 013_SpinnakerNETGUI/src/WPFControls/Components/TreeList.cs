@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace SpinnakerNET.GUI.WPFControls.Components
 {
@@ -91,10 +92,21 @@ namespace SpinnakerNET.GUI.WPFControls.Components
 
     /// <summary>
     /// A row of a TreeList. Its content is the model's item, so the columns bind to the item.
+    /// Right expands its node and Left collapses it.
     /// </summary>
     public class TreeListItem : ListViewItem
     {
         public TreeNode Node { get; internal set; }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.Key == Key.Right || e.Key == Key.Left)
+            {
+                Node.IsExpanded = e.Key == Key.Right;
+                e.Handled = true;
+            }
+            base.OnKeyDown(e);
+        }
     }
 
     /// <summary>
