@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using SpinnakerNET;
 using SpinnakerNET.GenApi;
@@ -127,6 +128,10 @@ namespace Tests
             XElement input = XElement.Parse(SpinnakerNET.GUI.Properties.Resources.DefaultInput);
             Assert.Equal("2000", input.Attribute("PollingFrequency").Value);
             Assert.NotNull(input.Element("Maps").Element("ControlTypeMap").Element("Rules"));
+            // Its dialogs, each by the ControlType of the control or container XMLParser puts in it.
+            Assert.Equal(new[] { "table", "lut", "customimage", "console", "fileaccess" }, input.Elements("Dialog").Select(dialog =>
+                Enum.Parse(typeof(ControlType), input.Elements().Single(child => (string)child.Attribute("ControlID") == dialog.Attribute("ChildID").Value)
+                    .Attribute("ControlType").Value).ToString()));
             XElement statusBar = XElement.Parse(SpinnakerNET.GUI.Properties.Resources.StatusBarXml);
             foreach (XElement item in statusBar.Descendants("Item"))
             {

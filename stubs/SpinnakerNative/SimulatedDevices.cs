@@ -1,13 +1,15 @@
 // Stand-in for the cameras and the native transport layer that finds them: one system with one
 // USB3 Vision interface and two cameras with distinct serial numbers. Each camera has a
 // transport-layer device node map readable before Init, a stream node map, and a device node map
-// with its features and their access rules. While it acquires, a camera delivers one frame per
-// software trigger when TriggerMode is On and a steady stream at its frame rate when it is Off;
-// frame pixels follow from the frame number, the pixel position and the camera. The events reach
-// the handlers registered for them: each frame the image handlers of its camera (instead of
-// GetNextImage), the end of each exposure the device event handlers where EventNotification is
-// On, and the arrival and removal of cameras and interfaces, which SimulatedDevices' calls
-// simulate, the interface and system handlers. Operations and errors go to the native logger.
+// with its features and their access rules, a look-up table and a file that its file access nodes
+// write and read. While it acquires, a camera delivers one frame per software trigger when
+// TriggerMode is On and a steady stream at its frame rate when it is Off; frame pixels follow
+// from the frame number, the pixel position and the camera, through the look-up table while
+// LUTEnable is on. The events reach the handlers registered for them: each frame the image
+// handlers of its camera (instead of GetNextImage), the end of each exposure the device event
+// handlers where EventNotification is On, and the arrival and removal of cameras and interfaces,
+// which SimulatedDevices' calls simulate, the interface and system handlers. Operations and
+// errors go to the native logger.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -552,8 +554,8 @@ namespace Spinnaker.GenTL
         /// <summary>
         /// A frame of the current size and format, in the next user buffer when the user owns
         /// the buffers and they are large enough. Each sample is (x + 2y + 7 frame + seed) mod 256
-        /// over sensor coordinates; colour formats shift green by 85 and blue by 170, and Mono16
-        /// puts x xor y in the low byte.
+        /// over sensor coordinates, through the look-up table while LUTEnable is on; colour
+        /// formats shift green by 85 and blue by 170, and Mono16 puts x xor y in the low byte.
         /// </summary>
         private SimulatedImage NewFrame()
         {
@@ -573,11 +575,13 @@ namespace Spinnaker.GenTL
             image.FrameID = frameId++;
             image.TimeStamp = (ulong)clock.Elapsed.Ticks * 100;
             byte* to = (byte*)image.Data;
+            byte[] lut = NodeMap["LUTEnable"].Value != 0 ? NodeMap["LUTValueAll"].ReadBytes() : null;
             for (int y = offsetY; y < offsetY + height; y++)
             {
                 for (int x = offsetX; x < offsetX + width; x++)
                 {
                     int sample = (x + 2 * y + 7 * (int)image.FrameID + seed) & 0xFF;
+                    sample = lut == null ? sample : BitConverter.ToInt32(lut, sample * 4);
                     switch (format)
                     {
                         case PixelFormatEnums.Mono16:
@@ -710,6 +714,8 @@ namespace Spinnaker.GenTL
             map.Add(new SimulatedNode("DeviceMaxThroughput", NodeKind.Integer) { Unit = "Bps", Access = AccessMode.RO, Read = () => (long)(PayloadSize * FrameRate) }, "DeviceControl");
             map.Add(new SimulatedNode("SensorWidth", NodeKind.Integer) { Value = SensorWidth, Max = SensorWidth, Access = AccessMode.RO }, "ImageFormatControl");
             map.Add(new SimulatedNode("SensorHeight", NodeKind.Integer) { Value = SensorHeight, Max = SensorHeight, Access = AccessMode.RO }, "ImageFormatControl");
+            map.Add(new SimulatedNode("WidthMax", NodeKind.Integer) { Value = SensorWidth, Max = SensorWidth, Access = AccessMode.RO }, "ImageFormatControl");
+            map.Add(new SimulatedNode("HeightMax", NodeKind.Integer) { Value = SensorHeight, Max = SensorHeight, Access = AccessMode.RO }, "ImageFormatControl");
             SimulatedNode width = map.Add(new SimulatedNode("Width", NodeKind.Integer) { Value = SensorWidth, Min = 8, Max = SensorWidth, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
             SimulatedNode height = map.Add(new SimulatedNode("Height", NodeKind.Integer) { Value = SensorHeight, Min = 8, Max = SensorHeight, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
             SimulatedNode offsetX = map.Add(new SimulatedNode("OffsetX", NodeKind.Integer) { Max = 0, Increment = 2, Rule = UnlessStreaming }, "ImageFormatControl");
@@ -754,6 +760,64 @@ namespace Spinnaker.GenTL
             {
                 map.Add(new SimulatedNode(name, NodeKind.Integer) { Max = uint.MaxValue }, "TransportLayerControl");
             }
+            // The look-up table frames pass through while LUTEnable is on: LUTValue is the entry
+            // at LUTIndex, LUTValueAll the whole table in little-endian words, the order in which
+            // a USB3 Vision device (one with U3VCPCapability) gives its registers.
+            map.Add(new SimulatedNode("U3VCPCapability", NodeKind.Integer) { Access = AccessMode.RO }, "TransportLayerControl");
+            map.Add(new SimulatedNode("LUTEnable", NodeKind.Boolean), "LUTControl");
+            map.AddEnum("LUTSelector", "LUTControl", typeof(LUTSelectorEnums), "LUT1", "LUT1");
+            SimulatedNode lutIndex = map.Add(new SimulatedNode("LUTIndex", NodeKind.Integer) { Max = 255 }, "LUTControl");
+            SimulatedNode lutAll = map.Add(new SimulatedNode("LUTValueAll", NodeKind.Register) { Length = 1024, Bytes = Enumerable.Range(0, 256).SelectMany(i => BitConverter.GetBytes(i)).ToArray() }, "LUTControl");
+            SimulatedNode lutValue = map.Add(new SimulatedNode("LUTValue", NodeKind.Integer) { Max = 255, Read = () => BitConverter.ToInt32(lutAll.Bytes, (int)lutIndex.Value * 4) }, "LUTControl");
+            lutValue.Written = () => BitConverter.GetBytes((int)lutValue.Value).CopyTo(lutAll.Bytes, (int)lutIndex.Value * 4);
+            // One file on the camera. FileOperationExecute runs the selected operation: Open (in
+            // FileOpenMode, at offset 0; Write empties the file), Write (FileAccessLength bytes of
+            // FileAccessBuffer onto the end of the file), Read (up to FileAccessLength bytes from
+            // FileAccessOffset into the buffer), Close; each moves the offset by its
+            // FileOperationResult bytes and fails when the file is not open for it.
+            List<byte> file = new List<byte>();
+            string opened = null;
+            map.AddEnum("FileSelector", "FileAccessControl", typeof(FileSelectorEnums), "UserFile1", "UserFile1");
+            SimulatedNode operation = map.AddEnum("FileOperationSelector", "FileAccessControl", typeof(FileOperationSelectorEnums), "Open", "Open", "Close", "Read", "Write");
+            SimulatedNode openMode = map.AddEnum("FileOpenMode", "FileAccessControl", typeof(FileOpenModeEnums), "Read", "Read", "Write");
+            SimulatedNode buffer = map.Add(new SimulatedNode("FileAccessBuffer", NodeKind.Register) { Length = 256, Bytes = new byte[256] }, "FileAccessControl");
+            SimulatedNode offset = map.Add(new SimulatedNode("FileAccessOffset", NodeKind.Integer), "FileAccessControl");
+            SimulatedNode length = map.Add(new SimulatedNode("FileAccessLength", NodeKind.Integer) { Value = 256, Min = 1, Max = 256 }, "FileAccessControl");
+            SimulatedNode status = map.AddEnum("FileOperationStatus", "FileAccessControl", typeof(FileOperationStatusEnums), "Success", "Success", "Failure");
+            status.Access = AccessMode.RO;
+            SimulatedNode result = map.Add(new SimulatedNode("FileOperationResult", NodeKind.Integer) { Access = AccessMode.RO }, "FileAccessControl");
+            map.Add(new SimulatedNode("FileSize", NodeKind.Integer) { Access = AccessMode.RO, Read = () => file.Count }, "FileAccessControl");
+            map.Add(new SimulatedNode("FileOperationExecute", NodeKind.Command) { Executed = () =>
+            {
+                string op = operation.ValueString();
+                bool ok = op == "Open" ? opened == null : op == "Close" ? opened != null : opened == op;
+                result.Value = 0;
+                if (ok && op == "Open")
+                {
+                    opened = openMode.ValueString();
+                    offset.Value = 0;
+                    if (opened == "Write")
+                    {
+                        file.Clear();
+                    }
+                }
+                else if (ok && op == "Close")
+                {
+                    opened = null;
+                }
+                else if (ok && op == "Write")
+                {
+                    result.Value = length.Value;
+                    file.AddRange(buffer.Bytes.Take((int)length.Value));
+                }
+                else if (ok && op == "Read")
+                {
+                    result.Value = Math.Min(length.Value, file.Count - offset.Value);
+                    file.CopyTo((int)offset.Value, buffer.Bytes, 0, (int)result.Value);
+                }
+                offset.Value += result.Value;
+                status.Value = status.Entry(ok ? "Success" : "Failure").Value;
+            } }, "FileAccessControl");
             return map;
         }
     }

@@ -241,7 +241,8 @@ namespace Spinnaker.GenApi
 
         /// <summary>
         /// The register contents: an IntReg as a little-endian integer, a FloatReg as an IEEE
-        /// float of its length, a StringReg as ASCII padded with zeros, a Register as it stands.
+        /// float of its length, a StringReg as ASCII padded with zeros, a Register as a copy of
+        /// its bytes.
         /// </summary>
         internal byte[] ReadBytes()
         {
@@ -259,22 +260,26 @@ namespace Spinnaker.GenApi
                     data = Encoding.ASCII.GetBytes(GetText());
                     break;
                 default:
-                    data = Bytes;
+                    data = (byte[])Bytes.Clone();
                     break;
             }
             Array.Resize(ref data, (int)Length);
             return data;
         }
 
+        /// <summary>
+        /// Writes data from the register's start; data shorter than the register leaves the rest
+        /// of a Register's bytes as they were.
+        /// </summary>
         internal void WriteBytes(byte[] data)
         {
             CheckAccess(IsWritable, "written");
-            if (data.Length != Length)
+            if (data.Length > Length)
             {
                 throw NativeError.Of(Error.GENICAM_ERR_INVALID_ARGUMENT, Name + " is " + Length + " bytes long");
             }
             byte[] wide = new byte[8];
-            Array.Copy(data, wide, data.Length);
+            Array.Copy(data, wide, Math.Min(data.Length, wide.Length));
             switch (Kind)
             {
                 case NodeKind.IntReg:
@@ -287,7 +292,7 @@ namespace Spinnaker.GenApi
                     Text = Encoding.ASCII.GetString(data).TrimEnd('\0');
                     break;
                 default:
-                    Bytes = (byte[])data.Clone();
+                    Array.Copy(data, Bytes, data.Length);
                     break;
             }
             Changed(Written);
