@@ -118,10 +118,11 @@ namespace Tests
         {
             FeatureTreeModel tree = FeatureTreeModel.InitTree(false)[0];
 
-            // Leaves alone: the 2015 branch is not named, so it is cleared whatever its leaves say;
-            // the Drivers heading is ignored and ends mixed from its leaves.
+            // Leaves alone: the unnamed 2015 branch and the ignored Drivers heading both end mixed
+            // from their leaves, which stay checked.
             FeatureTreeModel.SetTree(tree, new List<string> { FeatureTreeModel.Feature_USBDrivers, FeatureTreeModel.Feature_Runtimes2015 });
-            Assert.Equal(new[] { FeatureTreeModel.Feature_USBDrivers }, Selected(tree));
+            Assert.Equal(new[] { FeatureTreeModel.Feature_USBDrivers, FeatureTreeModel.Feature_Runtimes2015 }, Selected(tree));
+            Assert.Null(Find(tree, FeatureTreeModel.Feature_VisualStudio2015).IsChecked);
             Assert.Null(Find(tree, FeatureTreeModel.Feature_DriversHeading).IsChecked);
 
             // Naming the branch checks it all, its Third Party heading's children included.

@@ -384,7 +384,8 @@ namespace SpinnakerInstaller.Model
         /// <summary>
         /// Leaves are set by membership. Then each parent outside the ignore list is set by its own
         /// membership. This must come after its children, because setting a parent cascades to
-        /// every child. Its own entry in featureNames therefore decides the whole branch. Ignored
+        /// every child. Its own entry in featureNames therefore decides the whole branch, except
+        /// that an unlisted parent left mixed by its children keeps that state. Ignored
         /// headings keep the state their children produce.
         /// </summary>
         public static void SetTree(FeatureTreeModel tree, List<string> featureNames)
@@ -403,7 +404,8 @@ namespace SpinnakerInstaller.Model
             }
 
             //after processing at child level do parent if not ignored
-            if (!featureIgnoreList.Contains(tree.FeatureName))
+            if (!featureIgnoreList.Contains(tree.FeatureName) &&
+                (tree.IsChecked.HasValue || featureNames.Contains(tree.FeatureName)))
             {
                 tree.IsChecked = featureNames.Contains(tree.FeatureName);
             }
