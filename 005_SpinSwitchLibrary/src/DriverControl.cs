@@ -575,7 +575,7 @@ namespace SpinSwitchLibrary
         internal static bool FixDriverName(ref Driver driver)
         {
             // Lookup driver name
-            string originalName = null;
+            string originalName = string.Empty;
             if (driver.INFPath == null)
             {
                 driver.Provider = "N/A";
@@ -584,7 +584,7 @@ namespace SpinSwitchLibrary
                 driver.Version = "N/A";
                 return true;
             }
-            // If the lookup fails, originalName stays null.
+            // If the lookup fails, originalName stays empty.
             GetOriginalInfFileName(driver.INFPath, ref originalName);
 
             // The provider is compared exactly. The first substring of the original INF name that
