@@ -814,7 +814,7 @@ namespace SpinSwitchLibrary
         /// </summary>
         internal static bool FixDriverName(ref Driver driver)
         {
-            string originalName = null;
+            string originalName = String.Empty;
 
             // This check must come before GetOriginalInfFileName, which needs a real path.
             if (driver.INFPath == null)
@@ -826,8 +826,8 @@ namespace SpinSwitchLibrary
                 return true;
             }
 
-            // originalName stays null if the lookup fails, and the IndexOf calls below need it to
-            // be set.
+            // originalName stays empty if the lookup fails, so the IndexOf calls below find no
+            // match.
             GetOriginalInfFileName(driver.INFPath, ref originalName);
 
             if (driver.Provider == "Point Grey Research")
