@@ -109,6 +109,8 @@ namespace Tests
         [Fact]
         public void InstallByInstanceIdOrNumberActsOnThatDeviceAlone()
         {
+            Assert.Contains("Error: Specified device was not found!",
+                SpinSwitchTests.RunConsole("/i", "usb", "/d", @"usb\vid_2c4a&pid_3302\99999999", "/f", Package("pgrusbcam.inf")));
             SpinSwitchTests.RunConsole("/i", "usb", "/d", @"usb\vid_2c4a&pid_3302\18120145", "/f", Package("pgrusbcam.inf"));
             Assert.Equal(new[] { "2.6.3.0", "2.6.3.0", "2.7.3.0", "2.6.3.0", "3.1.0.0", "" },
                          Devices(DeviceType.Camera).Select(de => de.driver.Version ?? ""));

@@ -139,9 +139,13 @@ namespace SpinSwitchConsole
             {
                 // Turns a number or an instance ID into a position and device type. If nothing
                 // matches, devIndex and deviceType are left unchanged. An unmatched instance ID
-                // leaves devIndex at -1 and deviceType at Device, so the all-devices loop runs and
-                // finds no device of that type.
+                // leaves devIndex at -1 and deviceType at Device, so an error is reported.
                 GetDeviceTypeFromIndex(ref deviceType, ref devIndex, instID, interfaceType);
+                if (devIndex < 0)
+                {
+                    Console.WriteLine("Error: Specified device was not found!\n");
+                    return false;
+                }
             }
 
             infPath = null;
