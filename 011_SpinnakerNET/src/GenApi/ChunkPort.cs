@@ -72,7 +72,7 @@ namespace SpinnakerNET.GenApi
                 }
             }
 
-            if ((attachedPort != null) && (((Port)attachedPort).Handle != IntPtr.Zero))
+            if ((attachedPort != null) && (((Port)attachedPort).Handle == IntPtr.Zero))
             {
                 throw new InvalidOperationException("Attached node has been disposed");
             }
