@@ -253,11 +253,11 @@ namespace Spinnaker.GenApi
         }
 
         /// <summary>
-        /// True for a handle of a live node: the callers set a handle only then.
+        /// True for a handle that is no live node.
         /// </summary>
         internal static bool isNull(IntPtr handle)
         {
-            return To_INodePtr(handle) != null;
+            return To_INodePtr(handle) == null;
         }
     }
 

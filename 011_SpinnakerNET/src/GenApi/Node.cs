@@ -207,7 +207,7 @@ namespace SpinnakerNET.GenApi
                 }
 
                 protected set {
-                    if (Spinnaker.GenApi.Node.isNull(value))
+                    if (!Spinnaker.GenApi.Node.isNull(value))
                     {
                         nodeHandle = Spinnaker.GenApi.Node.To_INodePtr(value);
                     }
