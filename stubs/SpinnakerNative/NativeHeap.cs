@@ -277,11 +277,11 @@ namespace Spinnaker.GenApi
         }
 
         /// <summary>
-        /// True for a handle of a live port, in the sense the callers test.
+        /// True for a handle that is no live port.
         /// </summary>
         internal static bool isNull(IntPtr handle)
         {
-            return To_IPortPtr(handle) != null;
+            return To_IPortPtr(handle) == null;
         }
     }
 

@@ -200,7 +200,7 @@ namespace SpinnakerNET.GenApi
                     return handle;
                 }
                 protected set {
-                    if (!Spinnaker.GenApi.Port.isNull(value)) {
+                    if (Spinnaker.GenApi.Port.isNull(value)) {
                         throw new System.InvalidCastException("Given handle is not a valid IPort object.");
                     }
 
