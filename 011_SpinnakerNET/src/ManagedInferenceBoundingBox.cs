@@ -17,8 +17,9 @@ namespace SpinnakerNET
                 unsafe
                 {
                     Spinnaker.InferenceBoundingBox* pObj = m_nativeBoundingBox;
+                    m_nativeBoundingBox = null;
                     if (pObj != null)
-                        NativeMethods.Delete(m_nativeBoundingBox);
+                        NativeMethods.Delete(pObj);
                 }
             }
         }
