@@ -19,6 +19,7 @@ namespace SpinnakerNET
                     Spinnaker.InferenceBoundingBoxResult* pObj = m_nativeResult;
                     if (pObj != null)
                         NativeMethods.Delete(m_nativeResult);
+                    m_nativeResult = null;
                 }
             }
         }
