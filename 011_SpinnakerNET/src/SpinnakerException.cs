@@ -92,9 +92,8 @@ namespace SpinnakerNET
             }
 
             /// <summary>
-            /// Reads five Data entries. If an entry is missing, the int cast of a null line number
-            /// throws NullReferenceException, so calling this on an exception that has no native
-            /// data throws.
+            /// Reads five Data entries. A missing entry is formatted as an empty string, so calling
+            /// this on an exception that has no native data still returns text.
             /// </summary>
             private string FormatErrorInfo()
             {
@@ -102,7 +101,7 @@ namespace SpinnakerNET
                 // Built: D, T - M".
                 return String.Format ("{0}({1}) Built: {2}, {3} - {4}",
                     (string)Data["Native.FileName"],
-                    (int)Data["Native.LineNumber"],
+                    Data["Native.LineNumber"],
                     (string)Data["Native.BuildDate"],
                     (string)Data["Native.BuildTime"],
                     (string)Data["Native.ErrorMessage"]
