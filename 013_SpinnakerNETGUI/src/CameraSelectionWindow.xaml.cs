@@ -108,9 +108,9 @@ namespace SpinnakerNET.GUI
         // Destructor
         ~CameraSelectionWindow()
         {
-            // Runs on the finalizer thread; the public Dispose passes disposing as true, so the
-            // control is disposed from here as well.
-            Dispose();
+            // Runs on the finalizer thread; disposing is passed as false, so the control is
+            // not disposed from here.
+            Dispose(false);
             _camSelCtrl = null;
         }
         // IDisposable
