@@ -143,6 +143,7 @@ namespace SpinnakerNET.GUI
                 }
                 else
                 {
+                    _retrievedXmlFromCamera = false;
                     string xmlString = _camera.GetGuiXml();
                     if (xmlString != null && xmlString.Length > 0)
                     {
@@ -237,6 +238,7 @@ namespace SpinnakerNET.GUI
                     inf.Dispose();
                 }
                 _infList = null;
+                _interfaceEventRegistered = false;
             }
             _system = null;
             _xmlParser = null;
@@ -265,8 +267,8 @@ namespace SpinnakerNET.GUI
 
         private void RegisterInterfaceEvents()
         {
-            // Registration happens once. The flag is cleared only by a complete
-            // UnregisterInterfaceEvents.
+            // Registration happens once. The flag is cleared by a complete
+            // UnregisterInterfaceEvents or when DisconnectGUILibrary drops the interface list.
             if (_interfaceEventRegistered)
             {
                 return;
