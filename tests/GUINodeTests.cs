@@ -86,6 +86,7 @@ namespace Tests
                 Assert.Equal("8", mapper.ConvertStringToNodeFormat("Height", "1000"));
                 Assert.True(mapper.IsFormatConversionRequired("HEIGHT"));
                 Assert.False(mapper.IsFormatConversionRequired("Gain"));
+                Assert.Matches("^([0-9A-F]{2}:){5}[0-9A-F]{2}$", mapper.FormatNodeValueToString("Width"));
                 Assert.Equal("001A2B", mapper.ConvertStringToNodeFormat("Width", "00::1A::2B"));
                 // Without a rule, the entered text goes to the node as it is.
                 Assert.Equal("3.5", mapper.ConvertStringToNodeFormat("Gain", "3.5"));

@@ -57,14 +57,14 @@ namespace SpinnakerNET.GUI
             // most significant byte first, as a MAC address is written.
             byte[] bytes = BitConverter.GetBytes(macHex);
             Array.Reverse(bytes);
-            // All eight bytes of the long are formatted with "::" between them. For example,
-            // 0x0012345678AB gives "00::00::00::12::34::56::78::AB".
-            string mac = BitConverter.ToString(bytes).Replace("-", "::");
-            // "00::00::" is 8 characters, so Substring(8) drops the two unused high bytes and
+            // All eight bytes of the long are formatted with ":" between them. For example,
+            // 0x0012345678AB gives "00:00:00:12:34:56:78:AB".
+            string mac = BitConverter.ToString(bytes).Replace("-", ":");
+            // "00:00:" is 6 characters, so Substring(6) drops the two unused high bytes and
             // leaves six MAC bytes.
-            if (mac.StartsWith("00::00::"))
+            if (mac.StartsWith("00:00:"))
             {
-                mac = mac.Substring(8);
+                mac = mac.Substring(6);
             }
             return mac;
         }
