@@ -524,7 +524,7 @@ namespace SpinnakerNET.GUI.WPFControls
         {
             try
             {
-                BaseClass obj = this.First(x => x.GetControlID().Equals(control.GetControlID()));
+                BaseClass obj = this.First(x => x.GetControlID() != null && x.GetControlID().Equals(control.GetControlID()));
                 if (obj != null)
                 {
                     return true;
@@ -540,7 +540,7 @@ namespace SpinnakerNET.GUI.WPFControls
         public BaseClass FindControlByControlID(String name)
         {
             // Throws InvalidOperationException when no control has this ID, unlike Contains.
-            BaseClass obj = this.First(x => x.GetControlID().Equals(name));
+            BaseClass obj = this.First(x => x.GetControlID() != null && x.GetControlID().Equals(name));
             return obj;
         }
 
