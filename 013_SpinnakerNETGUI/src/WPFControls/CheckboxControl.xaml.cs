@@ -714,6 +714,8 @@ namespace SpinnakerNET.GUI.WPFControls
             catch (Exception)
             {
                 Debug.WriteLine("There was a problem writting to {0} node in MELREMEXCheckBox", _propertyToControl);
+                _skipCallback = false;
+                Refresh();
             }
         }
 
@@ -749,6 +751,8 @@ namespace SpinnakerNET.GUI.WPFControls
             catch (Exception)
             {
                 Debug.WriteLine("There was a problem writting to {0} node in MELREMEXCheckBox", _propertyToControl);
+                _skipCallback = false;
+                Refresh();
             }
         }
 
