@@ -657,8 +657,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 if (_enumNode != null && _enumNode.IsWritable == true && CurrentlySelectedEntry != null)
                 {
                     // Set before the write so the Updated callback that the write raises is
-                    // ignored. It is reset only after a successful write. If the write throws, it
-                    // stays set until the next completed background update clears it.
+                    // ignored. It is reset after the write, and also when the write throws.
                     _skipCallback = true;
 
                     LogNodeUpdateAction(log, _enumNode, CurrentlySelectedEntry.Name);
@@ -685,6 +684,8 @@ namespace SpinnakerNET.GUI.WPFControls
             }
             catch (System.Exception ex)
             {
+                _skipCallback = false;
+
                 // The original exception is folded into the message text only. Its stack is not
                 // kept.
                 throw new System.Exception(string.Format("There was a problem updating {0} node. {1}", _propertyToControl, ex.Message));
