@@ -291,9 +291,10 @@ namespace SpinnakerNET.GUI.WPFControls
                 return;
             //Update the log path, and update the ui accordingly
             txt_logPath.Text = dialog.FileName;
-            // Only the path and the checkbox state change here; no EventLogger is created until
-            // the checkbox is clicked.
+            // The checkbox is set and the EventLogger created as if the checkbox had been clicked.
             LoggingEnabled = true;
+            btn_enableLogging.IsChecked = true;
+            btn_enableLogging_Click(sender, e);
        }
 
         private void btn_enableLogging_Click(object sender, RoutedEventArgs e)
@@ -362,7 +363,14 @@ namespace SpinnakerNET.GUI.WPFControls
 
         void Copy_Click(object sender, RoutedEventArgs e)
         {
-            Copy();
+            try
+            {
+                Copy();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+            }
         }
 
 
@@ -647,8 +655,8 @@ namespace SpinnakerNET.GUI.WPFControls
                         }
                         else
                         {
-                            // Integer parse failures are thrown to the key handler, whereas string
-                            // and float failures are only logged.
+                            // Integer parse failures are thrown here and logged by the catch
+                            // below, like string and float failures.
                             throw new Exception(string.Format("Node {0}: can't convert string {1} to long",
                                 this._propertyToControl, input));      
                         }
@@ -660,7 +668,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format("Problem updating node value. {0}", ex.Message));
+                    log.Warn(string.Format("Problem updating node value. {0}", ex.Message));
                 }
             }
             else if (_nodeType == typeof(StringNode) || _nodeType == typeof(StringReg))
@@ -732,12 +740,9 @@ namespace SpinnakerNET.GUI.WPFControls
             {
                 try
                 {
-                    // A typed field is fetched only when it is null, so switching to a second node
-                    // of the same type keeps writing to the first one.
-                    if (_floatNode == null)
-                    {
-                        _floatNode = _nodeMap.GetNode<IFloat>(nodeName);
-                    }
+                    // The typed field is fetched on every selection, so it always matches the
+                    // selected node.
+                    _floatNode = _nodeMap.GetNode<IFloat>(nodeName);
                 }
                 catch (Exception ex)
                 {
@@ -749,10 +754,7 @@ namespace SpinnakerNET.GUI.WPFControls
             {
                 try
                 {
-                    if (_stringNode == null)
-                    {
-                        _stringNode = _nodeMap.GetNode<IString>(nodeName);
-                    }
+                    _stringNode = _nodeMap.GetNode<IString>(nodeName);
                 }
                 catch (Exception ex)
                 {
@@ -764,10 +766,7 @@ namespace SpinnakerNET.GUI.WPFControls
             {
                 try
                 {
-                    if (_integerNode == null)
-                    {
-                        _integerNode = _nodeMap.GetNode<IInteger>(nodeName);
-                    }
+                    _integerNode = _nodeMap.GetNode<IInteger>(nodeName);
                 }
                 catch (Exception ex)
                 {
