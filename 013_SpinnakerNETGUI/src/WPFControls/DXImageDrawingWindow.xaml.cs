@@ -3564,10 +3564,10 @@ namespace SpinnakerNET.GUI.WPFControls
 
             var isMonoPolarized = isPolarized && !_pixelFormat.Contains("Bayer");
 
-            // Mono polarized data is marked NOT_AVAILABLE, so ConvertNextImage converts it
-            // directly. Color polarized data goes through the RAW16 polarization path.
+            // Non-polarized data is marked NONE, so ConvertNextImage converts it directly. Mono
+            // and color polarized data go through the MONO and RAW16 polarization paths.
             _polarHandle.PolarizationSupport =
-                (isMonoPolarized) ? PolarizationSupport.POLARSUPPORT_NOT_AVAILABLE : (
+                (isMonoPolarized) ? PolarizationSupport.POLARSUPPORT_MONO : (
                     isPolarized ? PolarizationSupport.POLARSUPPORT_RAW16 : PolarizationSupport.POLARSUPPORT_NONE);
 
             // When AVAILABLE colour processing should be disabled
