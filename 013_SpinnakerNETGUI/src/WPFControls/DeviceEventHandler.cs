@@ -32,7 +32,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 {
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(
                    System.Windows.Threading.DispatcherPriority.Background,
-                   new Action(() => OnMessageReceived(message)));
+                   new Action(() => OnMessageReceived?.Invoke(message)));
                 }
             }
             catch (Exception ex)
