@@ -179,13 +179,12 @@ namespace SpinnakerNET.GUI.WPFControls
         {
             try
             {
-                // Clipboard failures are rethrown with the original message, keeping only that
-                // message text.
+                // Clipboard failures are reported to the user with the original message.
                 Clipboard.SetText(ToString());
             }
             catch (Exception ex)
             {
-                throw new Exception(string.Format("Error copying text to clipboard. {0}", ex.Message));
+                MessageBox.Show(this, string.Format("Error copying text to clipboard. {0}", ex.Message));
             }
         }
 
