@@ -66,7 +66,7 @@ namespace SpinnakerNET.GUI.WPFControls
         public DynamicStatusBarViewModel(DynamicStatusBarItemTypes type, LabelControl lblControl)
         {
             _type = type;
-            _labelControl = lblControl;
+            GeniCamLabelControl = lblControl;
         }
 
         public String ToolTip
