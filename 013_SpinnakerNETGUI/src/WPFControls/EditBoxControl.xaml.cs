@@ -940,8 +940,15 @@ namespace SpinnakerNET.GUI.WPFControls
         // If edit is canceled, restore the value to the previous one
         public void CancelEdit()
         {
-            // _oldValue is a double, so a cancelled edit shows the number in default format and
-            // not in the node's own formatting.
+            // String nodes restore the last value read from the node.
+            if (_nodeType == typeof(StringNode) || _nodeType == typeof(StringReg))
+            {
+                editbox.Text = _currentValue;
+                _textChanged = false;
+                return;
+            }
+            // _oldValue is a double, so for other nodes a cancelled edit shows the number in
+            // default format and not in the node's own formatting.
             editbox.Text = _oldValue.ToString();
         }
 
