@@ -21,8 +21,19 @@ namespace SpinnakerNET.GUI.WPFControls
         // Finalizer, called when object is garbage collected. Closes the log file.
         ~EventLogger()
         {
-            if (_logger != null)
-                _logger.Close();
+            if (_logger != null && !_closed)
+            {
+                try
+                {
+                    _logger.Close();
+                }
+                catch (System.ObjectDisposedException)
+                {
+                }
+                catch (IOException)
+                {
+                }
+            }
         }
 
         public void ShutDownLogger()
