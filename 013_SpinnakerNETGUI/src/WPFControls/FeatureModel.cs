@@ -351,6 +351,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
             for (int currentNodeMap = 0; currentNodeMap < maps.Count; currentNodeMap++)
             {
+                _knownNodeNames = null;
                 Mapper mapper = new Mapper(_xmlRoot, maps[currentNodeMap]);
 
                 //determine the root node feature.
@@ -711,8 +712,8 @@ namespace SpinnakerNET.GUI.WPFControls
                     }
 
                     // The list is reset to null by CreateSelectorModel, so the first non-category
-                    // node starts a fresh list for each build. With several maps, names from an
-                    // earlier map also suppress the same names in later maps.
+                    // node starts a fresh list for each build. With several maps, the list is
+                    // reset for each map.
                     if (_knownNodeNames == null)
                     {
                         _knownNodeNames = new List<string>();
