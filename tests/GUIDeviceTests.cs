@@ -113,6 +113,32 @@ namespace Tests
         }
 
         [Fact]
+        public void FollowedLogFileGivesAnEntryWithContinuationLinesOnce()
+        {
+            // The log viewer follows log files through FileMonitor; an entry whose continuation
+            // lines end the file is reported once, with those lines.
+            string path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(path, "[Error]\t2020-01-02 03:04:05,678\tcamera\tdisk full\n  at Save\n");
+            FileMonitor monitor = new FileMonitor();
+            List<LogEntry> entries = new List<LogEntry>();
+            monitor.OnFileRead += (sender, e) => { lock (entries) entries.Add(e.NewEntry); };
+            // Started outside xunit's context, which would wait for the never-ending worker.
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            monitor.StartFileMonitoring(path);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            System.Threading.Thread.Sleep(1000);
+            monitor.SetMonitoringStatus(true);
+            lock (entries)
+            {
+                Assert.Single(entries);
+                Assert.Equal("disk full", entries[0].Message);
+                Assert.Equal("  at Save\n", entries[0].ExceptionMessage);
+            }
+            System.IO.File.Delete(path);
+        }
+
+        [Fact]
         public void LogEntriesSortByEachMessageSortMethod()
         {
             // The log viewer sorts its grid by these LogEntry properties, and on equal values the

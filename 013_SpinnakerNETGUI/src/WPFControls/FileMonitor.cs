@@ -178,6 +178,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                         log.Error("Problem creating log message.", ex);
                                     }
                                     message = "";
+                                    collecting = false;
                                 }
                             }
                         }
@@ -245,6 +246,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                     log.Error("Problem creating log message.", ex);
                                 }
                                 message = "";
+                                collecting = false;
                             }
                         }
                     }
