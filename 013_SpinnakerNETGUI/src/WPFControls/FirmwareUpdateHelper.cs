@@ -33,7 +33,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
         /// <summary>
         /// Set to false when the bus or event manager cannot be initialized; after that no
-        /// semaphore exists, so DoFirmwareUpdate would fail on the Release call.
+        /// semaphore exists, so the update thread would fail on the WaitOne call.
         /// </summary>
         private bool m_canPerformUpdate = true;
         public bool CanPerformUpdate
@@ -203,8 +203,8 @@ namespace SpinnakerNET.GUI.WPFControls
                 return;
             }
 
-            /* Create a semaphore with an initial count of zero and a maximum count of one. */
-            m_mySemaphore = new Semaphore(0, 1);
+            /* Create a semaphore with an initial count of one and a maximum count of one. */
+            m_mySemaphore = new Semaphore(1, 1);
         }
 
         private void InitializeBusManager()
@@ -296,17 +296,8 @@ namespace SpinnakerNET.GUI.WPFControls
             }
 
 
-            /* Signal the semaphore once so that the update thread started below can enter. */
-            try
-            {
-                // The semaphore's maximum is 1, so a Release while it is already signalled throws
-                // SemaphoreFullException; that exception is swallowed here.
-                m_mySemaphore.Release();
-            }
-            catch
-            {
-                // We can see the issue if the thread is still pushing the firmware.
-            }
+            /* The update thread started below takes the semaphore itself, so a second update waits
+               until the previous thread has released it. */
 
             // Initialize updater
             m_noError = true;
