@@ -657,7 +657,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
                 // This replaces the Start and Snap states set by InitializeControls, so both stay
                 // disabled for GigE without MVA or LWF even when acquisition has not begun.
-                this.btn_Start.IsEnabled = usb3Streaming || (gigeStreaming && mvaLWFisAvailable);
+                this.btn_Start.IsEnabled = !BeginAcquisition && (usb3Streaming || (gigeStreaming && mvaLWFisAvailable));
                 this.btn_Snap.IsEnabled = this.btn_Start.IsEnabled;
 
                 string tooltip = "Start Device Acquisition";
