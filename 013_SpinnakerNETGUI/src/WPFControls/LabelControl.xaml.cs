@@ -438,6 +438,7 @@ namespace SpinnakerNET.GUI.WPFControls
             // update from camera node and after new value
             // is set, register the callback for the node
             //-----------------------------------------------
+            _isUpdating = false;
             if (e.Cancelled)
                 return;
 
