@@ -997,9 +997,9 @@ namespace SpinnakerNET.GUI.WPFControls
             if (newWindow.DialogResult != true) return;
 
             int value = 0;
-            // Text that does not parse as an integer is ignored silently. An unchanged value
+            // Text that does not parse as a non-negative integer is ignored silently. An unchanged value
             // returns early so settings are not saved needlessly.
-            if (Int32.TryParse(textBox.Text, out value))
+            if (Int32.TryParse(textBox.Text, out value) && value >= 0)
             {
                 if (_maximumNumberOfMessagesToDisplay == value)
                     return;
@@ -1008,7 +1008,8 @@ namespace SpinnakerNET.GUI.WPFControls
                 SaveSettings();
 
                 // Update data source
-                _updateWorker.RunWorkerAsync();
+                if (_updateWorker != null && !_updateWorker.IsBusy)
+                    _updateWorker.RunWorkerAsync();
             }
         }
 
