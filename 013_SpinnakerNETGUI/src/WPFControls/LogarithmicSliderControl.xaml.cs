@@ -977,14 +977,14 @@ namespace SpinnakerNET.GUI.WPFControls
             }
 
             // Each keystroke is checked against the bounds immediately, and out-of-range text is
-            // reverted at once.
-            BeginEdit();
+            // reverted at once to the last text within the bounds.
             if (!CheckValueBounds(editbox.Text))
             {
                 CancelEdit();
             }
             else
             {
+                BeginEdit();
                 try
                 {
                     double temp = 0;
