@@ -101,6 +101,7 @@ namespace SpinnakerNET.GUI.WPFControls
         {
             _initializing = true;
             m_isBad = isBad;
+            this.log = LogManager.GetLogger(typeof(MELREMEXDeviceControl));
             InitializeComponent();
             populateIPControls();
             Connect(camera, isBad);
