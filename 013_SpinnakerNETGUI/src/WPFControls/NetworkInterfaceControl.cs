@@ -369,15 +369,15 @@ namespace SpinnakerNET.GUI.WPFControls
       if (m_adapter.OperationalStatus == OperationalStatus.Up)
       {
         // Verify that the IP address changed
-        string[] ipAddrs = (string[])mObjConfig["IPAddress"];
-        if (ipAddressControl.IPAddressInString != ipAddrs[0].ToString())
+        string[] ipAddrs = (mObjConfig != null) ? (string[])mObjConfig["IPAddress"] : null;
+        if (ipAddrs == null || ipAddrs.Length == 0 || ipAddressControl.IPAddressInString != ipAddrs[0].ToString())
         {
           verify = false;
         }
 
         // Verify that the subnet mask is the same
-        string[] ipSubs = (string[])mObjConfig["IPSubnet"];
-        if (subnetAddressControl.IPAddressInString != ipSubs[0].ToString())
+        string[] ipSubs = (mObjConfig != null) ? (string[])mObjConfig["IPSubnet"] : null;
+        if (ipSubs == null || ipSubs.Length == 0 || subnetAddressControl.IPAddressInString != ipSubs[0].ToString())
         {
           verify = false;
         }
@@ -472,10 +472,10 @@ namespace SpinnakerNET.GUI.WPFControls
       string subnetPattern = @"SubnetMask:[ ]+[\d]+.[\d]+.[\d]+.[\d]+\r\n";
       string subnetPatternComputed = @"Subnet Prefix:[ ]+[\d]+.[\d]+.[\d]+.[\d]+\/[\d]+ \(mask [\d]+.[\d]+.[\d]+.[\d]+\)\r\n";
       string pattern = subnetPatternComputed;
-      Regex subnetRegex = new Regex(subnetPattern);
+      Regex subnetRegex = new Regex(pattern);
 
       // The netsh subnet line is worded differently across Windows versions. Versions not listed
-      // here keep the "SubnetMask:" pattern set above.
+      // here keep the "Subnet Prefix:" pattern set above.
       Version windowsVersion = Environment.OSVersion.Version;
       // XP or Server 2003
       if (windowsVersion.Major == 5 && (windowsVersion.Minor == 1 || windowsVersion.Minor == 2))
@@ -496,7 +496,9 @@ namespace SpinnakerNET.GUI.WPFControls
       Match subMatchResult = subnetRegex.Match(output);
       if (subMatchResult.Success)
       {
-        Match subMatchResult1 = ipRegex.Match(subMatchResult.Value);
+        // The mask is the last address on the line; the "Subnet Prefix:" wording shows the
+        // prefix before it.
+        Match subMatchResult1 = new Regex(ipRegex.ToString(), RegexOptions.RightToLeft).Match(subMatchResult.Value);
         if (subMatchResult1.Success)
         {
           Debug.WriteLine(subMatchResult1.Value);
