@@ -247,9 +247,8 @@ namespace SpinnakerNET.GUI.WPFControls
 
             log.Debug(String.Format("{0}Populating PropertyGrid", FormattedSerialNumber));
 
-            // Create the maps list if it does not exist yet
-            if (_maps == null)
-                _maps = new List<INodeMap>();
+            // Start a new maps list for this camera
+            _maps = new List<INodeMap>();
 
             // Populate the set from the main nodemaps for the features tree
             if (null != deviceMap)
@@ -629,9 +628,9 @@ namespace SpinnakerNET.GUI.WPFControls
             if (null == inputXml)
                 return status;
 
-            // Attribute returns null when PollingEnable is absent, so .Value would throw. A value
+            // An absent PollingEnable gives a null string, which leaves status false. A value
             // that is not "true"/"false" (any case) leaves status false.
-            var statusString = inputXml.Attribute("PollingEnable").Value.ToString();
+            var statusString = (string)inputXml.Attribute("PollingEnable");
             bool.TryParse(statusString, out status);
             return status;
         }
@@ -688,9 +687,9 @@ namespace SpinnakerNET.GUI.WPFControls
             if (null == inputXml)
                 return K_Polling_Frequency;
 
-            // An absent attribute throws here as above. A value that does not parse as an integer
+            // An absent attribute gives a null string. That, or a value that does not parse as an integer,
             // falls back to 2000 ms.
-            var frequencyString = inputXml.Attribute("PollingFrequency").Value.ToString();
+            var frequencyString = (string)inputXml.Attribute("PollingFrequency");
             if (int.TryParse(frequencyString, out pollingFrequency))
                 return pollingFrequency;
             else
