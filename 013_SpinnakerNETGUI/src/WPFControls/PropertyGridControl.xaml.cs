@@ -165,6 +165,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 // PropertyGrid
                 this.TreeViewSortMethod = settings.PropertyTreeViewPersistentSettings.TreeViewSortMethod;
                 this.PollingEnabled = settings.PropertyTreeViewPersistentSettings.PollingEnabled;
+                this.PollingFrequency = settings.PropertyTreeViewPersistentSettings.PollingFrequency;
                 this.FeatureVisibility = settings.PropertyTreeViewPersistentSettings.TreeViewVisibility;
 
             }
@@ -379,6 +380,8 @@ namespace SpinnakerNET.GUI.WPFControls
             // Values cached while disconnected are pushed into the new grid so preferences survive
             // reconnects.
             m_grid.SetSortMethod(_sortMethod);
+            m_grid.PollingEnabled = _enablePolling;
+            m_grid.SetPollingFrequency(_pollingFrequency);
             m_grid.SetVisibility(_visibility);
             // The cast needs a non-null IsChecked. These check boxes are two-state and start as
             // False in the XAML.
@@ -506,6 +509,8 @@ namespace SpinnakerNET.GUI.WPFControls
             {
                 panel.Children.Clear();
             }
+
+            UnregisterInterfaceEvents();
 
             if (_system != null)
             {
@@ -667,9 +672,11 @@ namespace SpinnakerNET.GUI.WPFControls
         /// </summary>
         public void ExpandAllNodes()
         {
-            // Requires a connected grid. Before Connect or after Disconnect, m_grid is null and
-            // this throws.
-            m_grid.ExpandAll();
+            // Does nothing before Connect or after Disconnect, when m_grid is null.
+            if (m_grid != null)
+            {
+                m_grid.ExpandAll();
+            }
         }
 
         /// <summary>
@@ -677,7 +684,10 @@ namespace SpinnakerNET.GUI.WPFControls
         /// </summary>
         public void CollapseAllNodes()
         {
-            m_grid.CollapseAll();
+            if (m_grid != null)
+            {
+                m_grid.CollapseAll();
+            }
         }
 
         public bool IsConnected()
