@@ -378,7 +378,7 @@ namespace SpinnakerNET.GUI.WPFControls
             // the worker copies whatever is there when it wakes.
             if(_bufferIncomingImages == false)
             {
-                _image.DeepCopy(image);
+                lock (_image) { _image.DeepCopy(image); }
             }
             else
             {
@@ -705,6 +705,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         if (helper.BufferImages == true)
                         {
+                            pImage = null;
                             if (Monitor.TryEnter(this, 100))
                             {
                                 try
@@ -737,7 +738,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                 else
                                 {
                                     skippedImages = 0;
-                                    pImage.DeepCopy(_image);
+                                    lock (_image) { pImage.DeepCopy(_image); }
                                 }
                                
                             }
@@ -751,12 +752,12 @@ namespace SpinnakerNET.GUI.WPFControls
                                 else
                                 {
                                     lastTakenDateTime = DateTime.Now;
-                                    pImage.DeepCopy(_image);
+                                    lock (_image) { pImage.DeepCopy(_image); }
                                 }
                             }
                             else
                             {
-                                pImage.DeepCopy(_image);
+                                lock (_image) { pImage.DeepCopy(_image); }
                             }
                             
                         }
@@ -917,6 +918,7 @@ namespace SpinnakerNET.GUI.WPFControls
 
                     if (helper.BufferImages == true)
                     {
+                        pImage = null;
                         if (Monitor.TryEnter(this, 100))
                         {
                             try
@@ -947,7 +949,7 @@ namespace SpinnakerNET.GUI.WPFControls
                             else
                             {
                                 skippedImages = 0;
-                                pImage.DeepCopy(_image);
+                                lock (_image) { pImage.DeepCopy(_image); }
                             }
 
                         }
@@ -961,12 +963,12 @@ namespace SpinnakerNET.GUI.WPFControls
                             else
                             {
                                 lastTakenDateTime = DateTime.Now;
-                                pImage.DeepCopy(_image);
+                                lock (_image) { pImage.DeepCopy(_image); }
                             }
                         }
                         else
                         {
-                            pImage.DeepCopy(_image);
+                            lock (_image) { pImage.DeepCopy(_image); }
                         }
 
                     }
