@@ -313,7 +313,11 @@ namespace SpinnakerNET.GUI.WPFControls
             // the timer refresh catches up later.
             if (_selectorEnableNodeUpdateWorker.IsBusy)
                 return;
-            _selectorEnableNodeUpdateWorker.RunWorkerAsync(node);
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (!_selectorEnableNodeUpdateWorker.IsBusy)
+                    _selectorEnableNodeUpdateWorker.RunWorkerAsync(node);
+            }));
         }
 
         /// <summary>
