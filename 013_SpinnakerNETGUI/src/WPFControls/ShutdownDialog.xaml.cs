@@ -10,7 +10,7 @@ namespace SpinnakerNET.GUI.WPFControls
     internal class AdvAPIWrapper
     {
         internal static uint SHTDN_REASON_MINOR_HARDWARE_DRIVER = 0x0000000d;
-        [DllImport("Advapi.dll", SetLastError = true)]
+        [DllImport("advapi32.dll", SetLastError = true)]
         internal static extern bool InitiateSystemShutdownEx(IntPtr lpMachineName, IntPtr lpMessage, uint dwTimeout, bool bForceAppsClosed, bool bRebootAfterShutdown, uint dwReason);
     }
 }
