@@ -739,9 +739,11 @@ namespace SpinnakerNET.GUI.WPFControls
             // Marks that the text differs, so losing focus pushes it to the slider. Text out of
             // range is reverted at once.
             _textChanged = true;
-            BeginEdit();
             if (!CheckValueBounds(editbox.Text)) {
                 CancelEdit();
+            }
+            else {
+                BeginEdit();
             }
         }
 
