@@ -47,6 +47,7 @@ namespace SpinnakerNET.GUI.WPFControls
         private XMLParser _parser;
         private Dock _tabOrientation = Dock.Left;
         private List<String> _requiredChildren;
+        private List<int> _childrenNameIndex = new List<int>();
 
         /// <summary>
         /// Define a static log4net logger.
@@ -319,6 +320,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                 if (child != null && (_childrenStringList[i].Equals(child.GetControlID())))
                                 {
                                     _children.Add(child);
+                                    _childrenNameIndex.Add(i);
                                     childLoaded = true;
                                     break;
                                 }
@@ -339,6 +341,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                         log.Warn(String.Format("{2}Creating dummy child \"{0}\" for \"{1}\" Tab container.", _childrenStringList[i], this.ControlID, this.FormattedSerialNumber));
                                         BaseClass tempControl = _parser.CreateDummyControl(_childrenStringList[i], true);
                                         _children.Add(tempControl);
+                                        _childrenNameIndex.Add(i);
                                     }
                                     else
                                     {
@@ -359,6 +362,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                         log.Warn(String.Format("{2}Creating dummy child \"{0}\" for \"{1}\" Tab container.", _childrenStringList[i], this.ControlID, this.FormattedSerialNumber));
                                         BaseClass tempControl = _parser.CreateDummyControl(_childrenStringList[i], false);
                                         _children.Add(tempControl);
+                                        _childrenNameIndex.Add(i);
                                     }
                                 }
                             }
@@ -385,10 +389,9 @@ namespace SpinnakerNET.GUI.WPFControls
                     tabList.Add(tabItem);
                     tabControl.Items.Add(tabItem);
                 }
-                // Position i in _children is matched with position i in _childrenIndexList. This
-                // holds only while every configured name adds exactly one child; a skipped
-                // optional child moves every later child onto the index meant for the one before
-                // it.
+                // Each child in _children is matched with the _childrenIndexList entry of the
+                // configured name it came from, so a skipped optional child does not move the
+                // children after it.
                 for (int i = 0; i < _children.Count; i++)
                 {
                     UserControl childControl = _children[i];
@@ -405,9 +408,10 @@ namespace SpinnakerNET.GUI.WPFControls
                         UserControl control = Parser.GetControlByName(_children[i].GetControlID());
                         childControl = control;
                     }
-                    // An index outside the tab list, or a list shorter than _children, throws here
-                    // and lands in the catch below, which marks the container unavailable.
-                    tabList[_childrenIndexList[i]].Content = childControl;
+                    // An index outside the tab list, or a list too short for a child's configured
+                    // position, throws here and lands in the catch below, which marks the
+                    // container unavailable.
+                    tabList[_childrenIndexList[_childrenNameIndex[i]]].Content = childControl;
 
                 }
                 // Outside debug mode, a container that ends up with no tabs is reported
