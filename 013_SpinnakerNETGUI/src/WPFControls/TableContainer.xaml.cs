@@ -34,6 +34,11 @@ namespace SpinnakerNET.GUI.WPFControls
         private List<ControlPositionInfo> _children;
 
         /// <summary>
+        /// The position in ChildrenStringList of each entry in _children
+        /// </summary>
+        private List<int> _childrenNameIndex = new List<int>();
+
+        /// <summary>
         /// The cell horizontal alignment string list
         /// </summary>
         private List<System.Windows.HorizontalAlignment> _cellHorizontalAlignmentStringList;
@@ -682,6 +687,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                 if (_childrenStringList[i].Equals(controlInItem.GetControlID()))
                                 {
                                     _children.Add(new ControlPositionInfo(controlInItem, _childrenPositionList[i]));
+                                    _childrenNameIndex.Add(i);
 
                                     // The alignment lists are indexed by the same position as
                                     // ChildrenStringList, so each must hold at least as many
@@ -722,6 +728,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                         BaseClass dummyObject = _parser.CreateDummyControl(_childrenStringList[i], true);
 
                                         _children.Add(new ControlPositionInfo(dummyObject, _childrenPositionList[i]));
+                                        _childrenNameIndex.Add(i);
 
                                         System.Windows.HorizontalAlignment horiAlignment = _cellHorizontalAlignmentStringList[i];
                                         System.Windows.VerticalAlignment verAlignment = _cellVerticalAlignmentStringList[i];
@@ -749,6 +756,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                         BaseClass dummyObject = _parser.CreateDummyControl(_childrenStringList[i], false);
 
                                         _children.Add(new ControlPositionInfo(dummyObject, _childrenPositionList[i]));
+                                        _childrenNameIndex.Add(i);
 
                                         System.Windows.HorizontalAlignment horiAlignment = _cellHorizontalAlignmentStringList[i];
                                         System.Windows.VerticalAlignment verAlignment = _cellVerticalAlignmentStringList[i];
@@ -813,11 +821,11 @@ namespace SpinnakerNET.GUI.WPFControls
                         currentElement.VerticalAlignment = System.Windows.VerticalAlignment.Stretch;
                     }
 
-                    // The span lists are indexed by position in _children, not by position in
-                    // ChildrenStringList. The two stay aligned only while every name yields a
-                    // child, either real or dummy. A span list shorter than _children throws here.
-                    Grid.SetRowSpan(currentElement, _rowSpanList[i]);
-                    Grid.SetColumnSpan(currentElement, _columnSpanList[i]);
+                    // The span lists are indexed by the child's position in ChildrenStringList,
+                    // so skipped names do not shift later children. A span list shorter than
+                    // ChildrenStringList throws here.
+                    Grid.SetRowSpan(currentElement, _rowSpanList[_childrenNameIndex[i]]);
+                    Grid.SetColumnSpan(currentElement, _columnSpanList[_childrenNameIndex[i]]);
 
                     grid.Children.Add(currentElement);
                 }
