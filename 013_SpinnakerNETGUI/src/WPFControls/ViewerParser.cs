@@ -826,9 +826,18 @@ namespace SpinnakerNET.GUI.WPFControls
                         case UINameSpace.stream:
                             if (_streamNodeMap == null)
                             {
-                                // Unlike the other namespaces, this fetch has no try block, so a
-                                // failure here leaves BindToViewModel.
-                                _streamNodeMap = ((IManagedCameraBase)_camera).GetTLStreamNodeMap();
+                                // As in the other namespaces, a failed fetch is ignored and
+                                // Connect below handles the item as not found.
+#pragma warning disable
+                                try
+                                {
+                                    _streamNodeMap = ((IManagedCameraBase)_camera).GetTLStreamNodeMap();
+                                }
+                                catch
+                                {
+                                    //IGNORE
+                                }
+#pragma warning restore
                             }
                             if (_streamMapper == null)
                             {
@@ -971,8 +980,8 @@ namespace SpinnakerNET.GUI.WPFControls
                 {
                     //Add seperator and helper methods
                     var isThereAnyController = false;
-                    // If no item in the category could be bound to a feature, the category is left
-                    // out of the menu entirely, through the continue below.
+                    // If no item in the category could be bound to a feature and it holds no built
+                    // subcategory, the category is left out of the menu, through the continue below.
                     foreach (var item in dynItem.Children)
                     {
                         DynamicStatusBarViewModel itemSubCat = item;
@@ -984,10 +993,9 @@ namespace SpinnakerNET.GUI.WPFControls
                         }
                     }
                     //All items have no labelController, Abort menu seperator creation...
-                    if (isThereAnyController == false)
+                    if (isThereAnyController == false && !menuItemSubCat.Items.OfType<MenuItem>().Any(m => m.HasItems))
                     {
-                        // This skips adding menuItemSubCat to its parent, so an already built
-                        // subcategory under it is not shown either.
+                        // This skips adding menuItemSubCat to its parent.
                         continue;
                     }
                 }
