@@ -294,11 +294,16 @@ namespace SpinnakerNET.GUI.WPFControls
         {
             get
             {
+                bool lockAcquired = false;
                 try
                 {
                     // The deep copy is taken while holding the mutex so ConvertLoop cannot dispose
                     // the source mid-copy.
-                    _convertedImageMutex.WaitOne(1000);
+                    lockAcquired = _convertedImageMutex.WaitOne(1000);
+                    if (!lockAcquired)
+                    {
+                        return null;
+                    }
 
                     IManagedImage targetImage = new ManagedImage();
                     targetImage.DeepCopy(_convertedImage);
@@ -310,7 +315,10 @@ namespace SpinnakerNET.GUI.WPFControls
                 }
                 finally
                 {
-                    _convertedImageMutex.ReleaseMutex();
+                    if (lockAcquired)
+                    {
+                        _convertedImageMutex.ReleaseMutex();
+                    }
                 }
             }
         }
@@ -516,12 +524,12 @@ namespace SpinnakerNET.GUI.WPFControls
                                 dequeuedImage.Dispose();
                             }
                         }
-                        _localRawImageQueue.Enqueue(lrawImage);
-
                         if (_drawingWindow.RecordingInProgress)
                         {
                             _drawingWindow.RecorderControl.AppendImage(lrawImage);
                         } 
+
+                        _localRawImageQueue.Enqueue(lrawImage);
                     }
                     catch (SpinnakerException ex)
                     {
@@ -612,6 +620,7 @@ namespace SpinnakerNET.GUI.WPFControls
                             if (_convertedImage != null)
                             {
                                 _convertedImage.Dispose();
+                                _convertedImage = null;
                             }
 
                             ColorProcessingAlgorithm colorProcessing = ManagedImage.GetDefaultColorProcessing();
@@ -635,7 +644,9 @@ namespace SpinnakerNET.GUI.WPFControls
                                     }
                                     if (colorProcessing != ColorProcessingAlgorithm.NO_COLOR_PROCESSING)
                                     {
-                                        _convertedImage = _convertedImage.Convert(PixelFormatEnums.BGRa8);
+                                        IManagedImage intermediateImage = _convertedImage;
+                                        _convertedImage = intermediateImage.Convert(PixelFormatEnums.BGRa8);
+                                        intermediateImage.Dispose();
                                     }
                                     break;
                                 default:
@@ -779,6 +790,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         IManagedImage _colorImage = _localRawImage.ExtractPolarization(PolarizationAlgorithm.COLOR_RAW_DOLP, PolarizationResolution.HALF_POLARIZATION);
                         _convertedImage = _colorImage.Convert(PixelFormatEnums.BGRa8);
+                        _colorImage.Dispose();
                     }
                     else
                     {
@@ -792,6 +804,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         IManagedImage _colorImage = _localRawImage.ExtractPolarization(PolarizationAlgorithm.COLOR_RAW_AOP, PolarizationResolution.HALF_POLARIZATION);
                         _convertedImage = _colorImage.Convert(PixelFormatEnums.BGRa8);
+                        _colorImage.Dispose();
                     }
                     else
                     {
@@ -803,6 +816,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         IManagedImage _colorImage = _localRawImage.ExtractPolarization(PolarizationAlgorithm.COLOR_RAW_DOLP, PolarizationResolution.FULL_POLARIZATION);
                         _convertedImage = _colorImage.Convert(PixelFormatEnums.BGRa8);
+                        _colorImage.Dispose();
                     }
                     else
                     {
@@ -814,6 +828,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         IManagedImage _colorImage = _localRawImage.ExtractPolarization(PolarizationAlgorithm.COLOR_RAW_AOP, PolarizationResolution.FULL_POLARIZATION);
                         _convertedImage = _colorImage.Convert(PixelFormatEnums.BGRa8);
+                        _colorImage.Dispose();
                     }
                     else
                     {
@@ -835,7 +850,9 @@ namespace SpinnakerNET.GUI.WPFControls
                     _stokesS2.Dispose();
                     // Only the grayscale Stokes view is converted to BGRa8; the heatmap branch
                     // keeps the combined image as built.
-                    _convertedImage = _convertedImage.Convert(PixelFormatEnums.BGRa8);
+                    IManagedImage _stokesCombined = _convertedImage;
+                    _convertedImage = _stokesCombined.Convert(PixelFormatEnums.BGRa8);
+                    _stokesCombined.Dispose();
                     break;
                 case PolarizationMethod.POLAR_STOKES_HEATMAP:
                     IManagedImage _heatmapS0 =
