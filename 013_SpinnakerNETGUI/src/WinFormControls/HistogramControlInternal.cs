@@ -245,6 +245,7 @@ namespace SpinnakerNET.GUI.WinFormControls
                         if (!IsSupportedPixelFormat(m_cameraImage.PixelFormat))
                         {
                             log.Warn(String.Format("Unsupported pixel format for histogram calculation: {0}", m_cameraImage.PixelFormatName));
+                            _lockBitmap.UnlockBits();
                             // Still reports 100 so the buffer is swapped and _busy is cleared.
                             // Without it the control would stop accepting frames.
                             worker.ReportProgress(100);
