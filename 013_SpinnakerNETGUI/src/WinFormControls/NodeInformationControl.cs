@@ -159,6 +159,11 @@ namespace SpinnakerNET.GUI.WinFormControls
             if (e.Cancelled || e.Error != null)
             {
                 _allFeaturesWorkerBusy = false;
+                // A cancelled build was superseded by a newer selection; build that one now.
+                if (e.Cancelled)
+                {
+                    RefreshGrid();
+                }
                 return;
             }
 
@@ -241,14 +246,18 @@ namespace SpinnakerNET.GUI.WinFormControls
             if (_bag != null && _node != null)
             {
                 PropertyBag propertiesBag = e.Result as PropertyBag;
-                // Adds to _bag after it has already been shown, so the grid is reassigned below to
-                // make the new row appear.
-                _bag.Properties.Add(new PropertySpec("Properties", "Properties", PropertySpec.NodeType.IEnum,
-                         Visibility.Beginner, typeof(PropertyBag), _node.DisplayName, "Properties for current node",
-                         propertiesBag, null, typeof(PropertyBagTypeConverter)));
-
                 ThreadStart appender = delegate
                 {
+                    if (_bag == null || _node == null)
+                    {
+                        return;
+                    }
+
+                    // Adds to _bag after it has already been shown, so the grid is reassigned below to
+                    // make the new row appear.
+                    _bag.Properties.Add(new PropertySpec("Properties", "Properties", PropertySpec.NodeType.IEnum,
+                             Visibility.Beginner, typeof(PropertyBag), _node.DisplayName, "Properties for current node",
+                             propertiesBag, null, typeof(PropertyBagTypeConverter)));
                     _nodeInformationGrid.SelectedObject = _bag;
                 };
                 // Invoke marshals the grid update to the UI thread; it throws if the control
@@ -372,7 +381,7 @@ namespace SpinnakerNET.GUI.WinFormControls
                     else
                     {
                         // Value.ToString() throws when a leaf entry has a null value; the catch
-                        // below turns that into an exception about the clipboard.
+                        // below turns that into a message about the clipboard.
                         text.Append("- " + entry.Label + ": ").Append(entry.Value.ToString());
                         text.AppendLine();
                     }
@@ -383,9 +392,8 @@ namespace SpinnakerNET.GUI.WinFormControls
             }
             catch (Exception ex)
             {
-                // Rethrows with only the message text, so the original exception type and stack
-                // trace are lost to the caller.
-                throw new Exception(string.Format("Error copying text to clipboard. {0}", ex.Message));
+                // Reports the failure to the user instead of letting it leave the click handler.
+                MessageBox.Show(string.Format("Error copying text to clipboard. {0}", ex.Message));
             }
         }
 
