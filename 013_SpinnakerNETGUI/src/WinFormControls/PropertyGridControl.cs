@@ -244,6 +244,7 @@ namespace SpinnakerNET.GUI.WinFormControls
                 Debug.WriteLine("");
 
                 _bag.Properties.Clear();
+                _level = 0;
                 CreatePropertyBag(_map["Root"] as ICategory, _bag, "");
 
                 Grid.SelectedObject = _bag;
@@ -277,6 +278,7 @@ namespace SpinnakerNET.GUI.WinFormControls
                 // list. With no map connected the exception is swallowed and the grid ends up
                 // empty.
                 _bag.Properties.Clear();
+                _level = 0;
                 CreatePropertyBag(_map["Root"] as ICategory, _bag, "");
                 // Reassigning SelectedObject makes the grid re-read the bag.
                 Grid.SelectedObject = _bag;
