@@ -2374,7 +2374,7 @@ namespace SpinnakerNET.GUI.WPFControls
             catch (Exception ex)
             {
                 log.Error("Error copying text to clipboard.", ex);
-                throw new Exception($"Error copying text to clipboard. {ex.Message}");
+                System.Windows.MessageBox.Show($"Error copying text to clipboard. {ex.Message}");
             }
         }
 

@@ -1833,19 +1833,26 @@ namespace SpinnakerNET.GUI.WPFControls
                 }
 
                 // If the node has a value, copy it to the clipboard
-                if (melremexFeature.MELREMEXNodeControl as ICameraControl != null)
+                try
                 {
-                    var cam = melremexFeature.MELREMEXNodeControl as ICameraControl;
-                    // Copies the text after the last tab of the control's string, which the
-                    // control formats with tab-separated fields; with no tab the whole string is
-                    // copied.
-                    Clipboard.SetText(cam.ToString().Split('\t').Last());
+                    if (melremexFeature.MELREMEXNodeControl as ICameraControl != null)
+                    {
+                        var cam = melremexFeature.MELREMEXNodeControl as ICameraControl;
+                        // Copies the text after the last tab of the control's string, which the
+                        // control formats with tab-separated fields; with no tab the whole string is
+                        // copied.
+                        Clipboard.SetText(cam.ToString().Split('\t').Last());
+                    }
+                    else
+                    {
+                        // Entries with no camera control, such as categories, copy their display name
+                        // instead.
+                        Clipboard.SetText(melremexFeature.FeatureDisplayName);
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
-                    // Entries with no camera control, such as categories, copy their display name
-                    // instead.
-                    Clipboard.SetText(melremexFeature.FeatureDisplayName);
+                    log.Warn(String.Format("{0}There was a problem copying to the clipboard. {1}", FormattedSerialNumber, ex.Message));
                 }
             }
             else
@@ -1866,16 +1873,23 @@ namespace SpinnakerNET.GUI.WPFControls
                 }
 
                 // If the node has a camera control, copy its text to the clipboard
-                if (melremexFeature.MELREMEXNodeControl as ICameraControl != null)
+                try
                 {
-                    var cam = melremexFeature.MELREMEXNodeControl as ICameraControl;
-                    // Copies the control's full string, not only its description; the description
-                    // is used only when there is no camera control.
-                    Clipboard.SetText(cam.ToString());
+                    if (melremexFeature.MELREMEXNodeControl as ICameraControl != null)
+                    {
+                        var cam = melremexFeature.MELREMEXNodeControl as ICameraControl;
+                        // Copies the control's full string, not only its description; the description
+                        // is used only when there is no camera control.
+                        Clipboard.SetText(cam.ToString());
+                    }
+                    else
+                    {
+                        Clipboard.SetText(melremexFeature.NodeDescriptionString);
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
-                    Clipboard.SetText(melremexFeature.NodeDescriptionString);
+                    log.Warn(String.Format("{0}There was a problem copying to the clipboard. {1}", FormattedSerialNumber, ex.Message));
                 }
             }
             else

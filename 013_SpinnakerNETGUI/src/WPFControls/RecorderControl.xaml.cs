@@ -1145,7 +1145,14 @@ namespace SpinnakerNET.GUI.WPFControls
             // Copy save path to clipboard if present
             if (!String.IsNullOrEmpty(txt_fileName.Text))
             {
-                System.Windows.Clipboard.SetText(txt_fileName.Text);
+                try
+                {
+                    System.Windows.Clipboard.SetText(txt_fileName.Text);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(string.Format("Error copying text to clipboard. {0}", ex.Message));
+                }
             }
         }
 
