@@ -926,7 +926,7 @@ namespace SpinnakerNET.GUI.WPFControls
                     {
                         SpinnakerException spinEx = (SpinnakerException)ex;
 
-                        if ((int)spinEx.ErrorCode == -1013)
+                        if (spinEx.ErrorCode == Error.SPINNAKER_ERR_INVALID_BUFFER)
                         {
                             System.Windows.Forms.MessageBox.Show(
                                 ex.Message.ToString(),
@@ -934,7 +934,7 @@ namespace SpinnakerNET.GUI.WPFControls
                                 System.Windows.Forms.MessageBoxButtons.OK,
                                 System.Windows.Forms.MessageBoxIcon.Error);
                         }
-                        else if ((int)spinEx.ErrorCode == -1021)
+                        else if (spinEx.ErrorCode == Error.SPINNAKER_ERR_OUT_OF_MEMORY)
                         {
                             System.Windows.Forms.MessageBox.Show(
                                 ex.Message.ToString(),

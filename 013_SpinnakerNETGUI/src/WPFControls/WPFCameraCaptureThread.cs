@@ -536,11 +536,11 @@ namespace SpinnakerNET.GUI.WPFControls
                         // Once stopping, errors are ignored and the loop exits at its next check.
                         if (_runStatus)
                         {
-                            if ((int)ex.ErrorCode == -1011) // TIMEOUT: buffer in Acquisition Manager did not fill before timeout parameter
+                            if (ex.ErrorCode == Error.SPINNAKER_ERR_TIMEOUT) // TIMEOUT: buffer in Acquisition Manager did not fill before timeout parameter
                             {
                                 log.Debug(ex.Message);
                             }
-                            else if ((int)ex.ErrorCode == -1010) // Camera is disconnected
+                            else if (ex.ErrorCode == Error.SPINNAKER_ERR_IO) // Camera is disconnected
                             {
                                 log.Error(ex.Message);
                                 log.Error("Stopping Image Grabbing Thread.");
