@@ -801,20 +801,20 @@ namespace SpinnakerNET.GUI.WPFControls
                     Grid.SetRow(currentElement, childControl.Position.rowIndex);
                     Grid.SetColumn(currentElement, childControl.Position.colIndex);
                     // Stretch is the fallback whenever no alignment was recorded for this child.
-                    System.Windows.HorizontalAlignment verAlignment = System.Windows.HorizontalAlignment.Stretch;
-                    if (_cellHorizontalAlignment.TryGetValue(childControl, out verAlignment))
+                    System.Windows.HorizontalAlignment horiAlignment = System.Windows.HorizontalAlignment.Stretch;
+                    if (_cellHorizontalAlignment.TryGetValue(childControl, out horiAlignment))
                     {
-                        currentElement.HorizontalAlignment = verAlignment;
+                        currentElement.HorizontalAlignment = horiAlignment;
                     }
                     else
                     {
                         currentElement.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
                     }
 
-                    System.Windows.VerticalAlignment horiAlignment = System.Windows.VerticalAlignment.Stretch;
-                    if (_cellVerticalAlignment.TryGetValue(childControl, out horiAlignment))
+                    System.Windows.VerticalAlignment verAlignment = System.Windows.VerticalAlignment.Stretch;
+                    if (_cellVerticalAlignment.TryGetValue(childControl, out verAlignment))
                     {
-                        currentElement.VerticalAlignment = horiAlignment;
+                        currentElement.VerticalAlignment = verAlignment;
                     }
                     else
                     {
