@@ -295,10 +295,10 @@ namespace SpinnakerNET.GUI
                 // The serial number is cached as a string to compare with removal events. If the
                 // read fails, it is only logged and _serialNumber keeps its old value (null if
                 // never read), so no removal will match.
-                IString serumberString = _nodeMap.GetNode<IString>("DeviceSerialNumber");
-                if (serumberString != null && serumberString.IsReadable)
+                IString serialNumberString = _nodeMap.GetNode<IString>("DeviceSerialNumber");
+                if (serialNumberString != null && serialNumberString.IsReadable)
                 {
-                    _serialNumber = serumberString.Value;
+                    _serialNumber = serialNumberString.Value;
                 }
             }
             catch (Exception ex)
