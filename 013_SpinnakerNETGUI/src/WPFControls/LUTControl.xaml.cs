@@ -125,22 +125,8 @@ namespace SpinnakerNET.GUI.WPFControls
         //      Control that is to be copied.
         //
         internal LUTControl(LUTControl originalControl)
+            : this()
         {
-            InitializeComponent();
-
-            _paintedKeyPoints = new List<Ellipse>();
-
-            SetupAxisLabels();
-            ResetLUTEntries();
-            UpdatePointsOnUI();
-
-            m_openFileDialog = new OpenFileDialog();
-            m_openFileDialog.FileName = "lutdata";
-            m_openFileDialog.Filter = "Look up table data files (*.lut)|*.lut";
-
-            m_saveFileDialog = new SaveFileDialog();
-            m_saveFileDialog.Filter = "Look up table data files (*.lut)|*.lut";
-
             SetMapper(originalControl.GetMapper());
             Connect(originalControl.NodeMap, originalControl.GetNodeToControl(), originalControl.GetControlNameLabel());
             SetNameLabelBoldness(originalControl.NameLabelBoldness);
