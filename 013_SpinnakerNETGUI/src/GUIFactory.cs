@@ -135,15 +135,14 @@ namespace SpinnakerNET.GUI
                 _camera = camera;
 
                 XElement _xmlRoot = null;
+                _retrievedXmlFromCamera = false;
                 // A non-empty argument wins even if the camera could supply XML.
                 if (guiXmlString != null && guiXmlString.Length > 0)
                 {
                     _xmlRoot = XElement.Parse(guiXmlString);
-                    _retrievedXmlFromCamera = false;
                 }
                 else
                 {
-                    _retrievedXmlFromCamera = false;
                     string xmlString = _camera.GetGuiXml();
                     if (xmlString != null && xmlString.Length > 0)
                     {
