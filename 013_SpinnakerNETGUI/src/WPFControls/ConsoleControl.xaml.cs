@@ -291,9 +291,9 @@ namespace SpinnakerNET.GUI.WPFControls
                 return;
             //Update the log path, and update the ui accordingly
             txt_logPath.Text = dialog.FileName;
-            // The checkbox is set and the EventLogger created as if the checkbox had been clicked.
+            // The checkbox follows LoggingEnabled through its binding, and the EventLogger is
+            // created as if the checkbox had been clicked.
             LoggingEnabled = true;
-            btn_enableLogging.IsChecked = true;
             btn_enableLogging_Click(sender, e);
        }
 
