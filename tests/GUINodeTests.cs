@@ -68,6 +68,9 @@ namespace Tests
                 // String nodes and string registers both show their text.
                 Assert.Equal(map.GetNode<IString>("DeviceModelName").Value, mapper.FormatNodeValueToString("DeviceModelName"));
                 Assert.Equal("20000001", MapperOf(tlMap).FormatNodeValueToString("DeviceSerialNumber"));
+                // A name the map does not hold gives empty text both ways.
+                Assert.Equal("", mapper.FormatNodeValueToString("NoSuchNode"));
+                Assert.Equal("", mapper.ConvertStringToNodeFormat("NoSuchNode", "1"));
                 // A category has no value to show or take.
                 Assert.Throws<Exception>(() => mapper.FormatNodeValueToString("AcquisitionControl"));
                 Assert.Throws<Exception>(() => mapper.ConvertStringToNodeFormat("AcquisitionControl", "x"));

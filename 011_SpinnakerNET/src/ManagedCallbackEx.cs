@@ -202,7 +202,8 @@ namespace SpinnakerNET
         public void SetLoggingCallbackPriority (
             ManagedLoggingLevel level
         ) {
-            // The level is stored only. Nothing shown here compares events against it.
+            // The level is stored here; the native logger compares each event with it before Log
+            // hands the event to DoCallback.
             m_level = level;
         }
         /// <summary>

@@ -115,11 +115,12 @@ namespace SpinnakerNET.GUI.WPFControls
 
         private void btn_Browse_Click(object sender, RoutedEventArgs e)
         {
-            // The result is not checked, so a cancelled dialog assigns whatever FileName the
-            // dialog holds, possibly empty.
-            _openInferenceLabelDialog.ShowDialog();
-            InferenceLabelFilePath = _openInferenceLabelDialog.FileName;
-            txt_fileName.Text = _inferenceLabelFilePath;
+            // A cancelled dialog leaves the current path as it is.
+            if (_openInferenceLabelDialog.ShowDialog() == true)
+            {
+                InferenceLabelFilePath = _openInferenceLabelDialog.FileName;
+                txt_fileName.Text = _inferenceLabelFilePath;
+            }
         }
 
         private void txt_fileName_TextChanged(object sender, TextChangedEventArgs e)
@@ -199,8 +200,17 @@ namespace SpinnakerNET.GUI.WPFControls
         {
             if (fontSizeComboBox.SelectedValue == null)
             {
-                // Throws when the typed text is not a number, because there is no catch here.
-                double newValue = Convert.ToDouble(fontSizeComboBox.Text);
+                // Text that is not a number puts the current size back.
+                double newValue;
+                try
+                {
+                    newValue = Convert.ToDouble(fontSizeComboBox.Text);
+                }
+                catch (Exception)
+                {
+                    fontSizeComboBox.Text = _inferenceFontSize.ToString();
+                    return;
+                }
                 if (!FontSizes.Contains(newValue))
                 {
                     // A new size is added to the list and selected, so the entry stays available

@@ -389,6 +389,7 @@ namespace SpinnakerNET.GUI.WPFControls
             try
             { node = _nodeMap.GetNode<IValue>(nodeName); }
             catch (Exception) { return string.Empty; }//if a node does not exist, or is not implemented, return blank string for formatted
+            if (node == null) { return string.Empty; }
 
             useSpecificType = _representationTypeTable.TryGetValue(nodeName.ToLower(), out specificTypeHint);
 
@@ -502,6 +503,7 @@ namespace SpinnakerNET.GUI.WPFControls
             try
             { node = _nodeMap.GetNode<IValue>(nodeName); }
             catch (Exception) { return string.Empty; }//if a node does not exist, or is not implemented, return blank string for formatted
+            if (node == null) { return string.Empty; }
 
             if (node.GetType() == typeof(StringReg))
             {
@@ -520,7 +522,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 }
                 catch (Exception) { Debug.WriteLine("<Error Reading {0}>!", node.Name); }
             }
-            else if (node.GetType() == typeof(Float))
+            else if (node.GetType() == typeof(Float) || node.GetType() == typeof(FloatReg))
             {
                 try
                 {
@@ -554,13 +556,12 @@ namespace SpinnakerNET.GUI.WPFControls
 
                         if (specificTypeHint.ToLower().Contains("hex"))
                         {
-                            // Input without the 0x prefix is parsed as hex and returned as decimal
-                            // with a "0x" prefix. For example, "1F" becomes "0x31". Input with the
-                            // prefix passes through unchanged.
+                            // Input without the 0x prefix is parsed as hex and returned as decimal.
+                            // For example, "1F" becomes "31". Input with the prefix passes through
+                            // unchanged.
                             if (!input.ToLower().Contains("0x"))
                             {
                                 formatted = Convert.ToInt64(input, 16).ToString();
-                                formatted = "0x" + formatted;
                             }
                             else
                             { formatted = input; }
@@ -571,7 +572,7 @@ namespace SpinnakerNET.GUI.WPFControls
                 }
                 catch (Exception) { Debug.WriteLine("<Error Reading {0}>!", node.Name); }
             }
-            else if (node.GetType() == typeof(Integer))
+            else if (node.GetType() == typeof(Integer) || node.GetType() == typeof(IntReg))
             {
                 try
                 {
@@ -605,7 +606,6 @@ namespace SpinnakerNET.GUI.WPFControls
                             if (!input.ToLower().Contains("0x"))
                             {
                                 formatted = Convert.ToInt64(input, 16).ToString();
-                                formatted = "0x" + formatted;
                             }
                             else
                             { formatted = input; }
