@@ -202,11 +202,7 @@ namespace SpinnakerNET.GUI.WPFControls
             {
                 // Text that is not a number puts the current size back.
                 double newValue;
-                try
-                {
-                    newValue = Convert.ToDouble(fontSizeComboBox.Text);
-                }
-                catch (Exception)
+                if (!double.TryParse(fontSizeComboBox.Text, out newValue))
                 {
                     fontSizeComboBox.Text = _inferenceFontSize.ToString();
                     return;
